@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Hub that maps each UIEvent to its observers. A notification reaches only the observers
+/// registered for that event at the moment it is sent.
+/// </summary>
+public class UINotify : Singleton<UINotify>
+{
+    public Dictionary<UIEvent, List<BaseViewAction>> m_observersDic = new Dictionary<UIEvent, List<BaseViewAction>>();
+
+    public void RegisterObserver(UIEvent name, BaseViewAction observer)
+    {
+        if (!m_observersDic.ContainsKey(name))
+        {
+            m_observersDic.Add(name, new List<BaseViewAction>());
+        }
+        List<BaseViewAction> l = m_observersDic[name];
+        // A second registration of the same observer is ignored, so each observer gets each
+        // notification once.
+        if (!l.Contains(observer))
+        {
+            l.Add(observer);
+        }
+    }
+
+    public void SendNotification(UIEvent name)
+    {
+        SendNotification(new NotificationData(name));
+    }
+
+    public void SendNotification(UIEvent name, object[] data)
+    {
+        SendNotification(new NotificationData(name, data));
+    }
+
+    public void SendNotification(UIEvent name, object[] data, object sender)
+    {
+        SendNotification(new NotificationData(name, data, sender));
+    }
+
+    public void SendNotification(UIEvent name, object[] data, Action<object> callBack)
+    {
+        SendNotification(new NotificationData(name, data, callBack));
+    }
+
+    private void SendNotification(NotificationData data)
+    {
+        List<BaseViewAction> l = null;
+        if (m_observersDic.ContainsKey(data.Name))
+        {
+            l = m_observersDic[data.Name];
+        }
+        if (l != null)
+        {
+            // Observers are called in the order they registered.
+            for (int i = 0; i < l.Count; i++)
+            {
+                l[i].HandleNotification(data);
+            }
+        }
+    }
+
+    public void RemoveObserver(UIEvent name, BaseViewAction observer)
+    {
+        if (!m_observersDic.ContainsKey(name))
+        {
+            return;
+        }
+        List<BaseViewAction> l = m_observersDic[name];
+        if (l.Contains(observer))
+        {
+            l.Remove(observer);
+            // Empty lists are dropped, so the dictionary only holds events that still have
+            // observers.
+            if (l.Count == 0)
+            {
+                m_observersDic.Remove(name);
+            }
+        }
+    }
+}
