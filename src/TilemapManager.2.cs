@@ -488,6 +488,14 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
         keyChest.Setup(inventoryWeapon);
     }
 
+    /// <summary>
+    /// 生成大地图
+    /// </summary>
+    public void GenerateRectangles()
+    {
+        Clear();
+    }
+
     public void Clear()
     {
         // This rebuilds the lookup of six scene ground tile sets from the serialized fields on

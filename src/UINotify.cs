@@ -30,7 +30,7 @@ public class UINotify : Singleton<UINotify>
         SendNotification(new NotificationData(name));
     }
 
-    public void SendNotification(UIEvent name, object[] data)
+    public void SendNotification(UIEvent name, params object[] data)
     {
         SendNotification(new NotificationData(name, data));
     }

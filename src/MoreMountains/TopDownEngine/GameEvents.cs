@@ -7,7 +7,7 @@ namespace MoreMountains.TopDownEngine
 	/// Events that can be sent to manage the game state
 	/// Pause, Start, etc
 	/// </summary>
-	public enum TopDownEngineEventTypes { Pause, UnPause, Quit, Restart }
+	public enum TopDownEngineEventTypes { Pause, UnPause, Quit, Restart, LevelStart, LevelEnd, PlayerDeath, RespawnStarted }
 
 	public struct TopDownEngineEvent
 	{
@@ -24,7 +24,7 @@ namespace MoreMountains.TopDownEngine
 		/// A single static instance is reused. Each Trigger overwrites both fields before dispatch.
 		/// </summary>
 		static TopDownEngineEvent e;
-		public static void Trigger(TopDownEngineEventTypes eventType, Character originCharacter)
+		public static void Trigger(TopDownEngineEventTypes eventType, Character originCharacter = null)
 		{
 			e.EventType = eventType;
 			e.OriginCharacter = originCharacter;

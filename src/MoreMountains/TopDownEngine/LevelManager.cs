@@ -360,7 +360,7 @@ namespace MoreMountains.TopDownEngine
 			// LevelCountPerScene and the counter has just reached battleRoomCount. Otherwise only
 			// the clear effect plays.
 			Singleton<UINotify>.Get().SendNotification(TilemapManager.Instance.CurrentLevel % TilemapManager.Instance.LevelCountPerScene != 0
-				&& GameManager.Instance.ArtifactRewardCounter == TilemapManager.Instance.battleRoomCount ? UIEvent.ShowArtifact : UIEvent.PlaySceneClearFx);
+				&& GameManager.Instance.ArtifactRewardCounter == TilemapManager.Instance.battleRoomCount ? UIEvent.PlayRoomClearFx : UIEvent.PlaySceneClearFx);
 		}
 
 		public virtual void SpawnChallengeRoomReward(Vector3 pos)

@@ -1,0 +1,6 @@
+// Where App loads assets from.
+public enum EditorAssetsLoadType
+{
+    Resources,
+    AssetBundle,
+}

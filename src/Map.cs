@@ -1,0 +1,6 @@
+// The game's dictionary type.
+using System.Collections.Generic;
+
+public class Map<K, V> : Dictionary<K, V>
+{
+}

@@ -1,0 +1,8 @@
+// Kinds of relic events.
+namespace MoreMountains.Tools
+{
+    public enum MMArtifactEventType
+    {
+        Use,
+    }
+}

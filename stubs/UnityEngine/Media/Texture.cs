@@ -1,0 +1,18 @@
+// Stand-in for Unity's Texture and Texture2D (engine stand-in): a named size with no pixels.
+namespace UnityEngine
+{
+    public class Texture : Object
+    {
+        public int width;
+        public int height;
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+        }
+    }
+}

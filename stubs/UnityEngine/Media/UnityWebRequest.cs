@@ -1,0 +1,101 @@
+// Stand-in for Unity's UnityWebRequest (engine stand-in): Get reads a local path or file:// address; there is no network.
+using System;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine.Networking
+{
+    public class UnityWebRequest
+    {
+        public enum Result
+        {
+            InProgress,
+            Success,
+            ConnectionError,
+            ProtocolError,
+            DataProcessingError,
+        }
+
+        public string url { get; set; }
+        public string method { get; set; } = "GET";
+        public DownloadHandler downloadHandler { get; set; }
+        public Result result { get; private set; } = Result.InProgress;
+        public string error { get; private set; }
+        public bool isDone { get; private set; }
+
+        [Obsolete("UnityWebRequest.isNetworkError is deprecated. Use (UnityWebRequest.result == UnityWebRequest.Result.ConnectionError) instead.")]
+        public bool isNetworkError
+        {
+            get { return result == Result.ConnectionError; }
+        }
+
+        [Obsolete("UnityWebRequest.isHttpError is deprecated. Use (UnityWebRequest.result == UnityWebRequest.Result.ProtocolError) instead.")]
+        public bool isHttpError
+        {
+            get { return result == Result.ProtocolError; }
+        }
+
+        public static UnityWebRequest Get(string uri)
+        {
+            UnityWebRequest request = new UnityWebRequest();
+            request.url = uri;
+            request.downloadHandler = new DownloadHandler();
+            return request;
+        }
+
+        public UnityWebRequestAsyncOperation SendWebRequest()
+        {
+            string path = LocalPath(url);
+            if (path != null && File.Exists(path))
+            {
+                if (downloadHandler != null)
+                {
+                    downloadHandler.data = File.ReadAllBytes(path);
+                }
+                result = Result.Success;
+            }
+            else
+            {
+                result = Result.ConnectionError;
+                error = "Cannot connect to destination host";
+            }
+            isDone = true;
+            UnityWebRequestAsyncOperation operation = new UnityWebRequestAsyncOperation(this);
+            operation.SetDone();
+            return operation;
+        }
+
+        private static string LocalPath(string uri)
+        {
+            if (string.IsNullOrEmpty(uri))
+            {
+                return null;
+            }
+            if (uri.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+            {
+                return new Uri(uri).LocalPath;
+            }
+            return uri.Contains("://") ? null : uri;
+        }
+    }
+
+    public class UnityWebRequestAsyncOperation : AsyncOperation
+    {
+        public UnityWebRequest webRequest { get; private set; }
+
+        internal UnityWebRequestAsyncOperation(UnityWebRequest request)
+        {
+            webRequest = request;
+        }
+    }
+
+    public class DownloadHandler
+    {
+        public byte[] data { get; internal set; }
+
+        public string text
+        {
+            get { return data != null ? Encoding.UTF8.GetString(data) : null; }
+        }
+    }
+}

@@ -1,0 +1,54 @@
+// Stand-in for Unity's VideoPlayer (engine stand-in): plays until the host calls EndReached(), which raises loopPointReached.
+namespace UnityEngine.Video
+{
+    public class VideoPlayer : Behaviour
+    {
+        public delegate void EventHandler(VideoPlayer source);
+
+        public event EventHandler loopPointReached;
+
+        public string url;
+        public bool isLooping;
+
+        public bool isPlaying { get; private set; }
+        public bool isPaused { get; private set; }
+
+        public void Play()
+        {
+            isPlaying = true;
+            isPaused = false;
+        }
+
+        public void Pause()
+        {
+            if (isPlaying)
+            {
+                isPlaying = false;
+                isPaused = true;
+            }
+        }
+
+        public void Stop()
+        {
+            isPlaying = false;
+            isPaused = false;
+        }
+
+        // Stand-in only: the host's signal that the playing video reached its end.
+        public void EndReached()
+        {
+            if (!isPlaying)
+            {
+                return;
+            }
+            if (!isLooping)
+            {
+                isPlaying = false;
+            }
+            if (loopPointReached != null)
+            {
+                loopPointReached(this);
+            }
+        }
+    }
+}
