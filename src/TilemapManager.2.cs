@@ -494,6 +494,182 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
     public void GenerateRectangles()
     {
         Clear();
+        tilemapRoomTypeList.Clear();
+        RoomMasks.Clear();
+        //房间顺序：战斗房，特殊房（boss关为一个boss房），出生房，传送门房
+        bool isBossLevel = CurrentLevel % LevelCountPerScene == 0;
+        List<TilemapRoomType> specialRoomTypes = new() { TilemapRoomType.TilemapRoomType_Shop, TilemapRoomType.TilemapRoomType_Challenge,
+            TilemapRoomType.TilemapRoomType_Coin, TilemapRoomType.TilemapRoomType_Treasure, TilemapRoomType.TilemapRoomType_Weapon };
+        for (int i = 0; i < battleRoomCount; i++)
+        {
+            tilemapRoomTypeList.Add(TilemapRoomType.TilemapRoomType_Normal);
+        }
+        for (int i = 0; i < (isBossLevel ? 1 : specialRoomCount); i++)
+        {
+            var type = isBossLevel ? TilemapRoomType.TilemapRoomType_Boss : specialRoomTypes[Random.Range(0, specialRoomTypes.Count)];
+            specialRoomTypes.Remove(type);
+            tilemapRoomTypeList.Add(type);
+        }
+        InitialSpawnPointIndex = tilemapRoomTypeList.Count;
+        tilemapRoomTypeList.Add(TilemapRoomType.TilemapRoomType_Normal);
+        tilemapRoomTypeList.Add(TilemapRoomType.TilemapRoomType_Normal);
+        int lastMainRoom = isBossLevel ? battleRoomCount : battleRoomCount - 1;
+
+        for (roomIndex = 0; roomIndex < tilemapRoomTypeList.Count; roomIndex++)
+        {
+            // The battle rooms (and the boss room) form the main line; special rooms hang off a
+            // random battle room, the spawn room off the first and the portal room off the last.
+            int parent = roomIndex <= lastMainRoom ? roomIndex - 1 : roomIndex == InitialSpawnPointIndex ? 0
+                : roomIndex > InitialSpawnPointIndex ? lastMainRoom : Random.Range(0, battleRoomCount);
+            if (roomIndex > 0)
+            {
+                parent = FindFreeNeighbour(parent);
+            }
+            rectangleMatrix.Add(lastRectPos);
+            //每个格子占 maxWidth x maxHeight 加 roomOffset 间隔
+            startPoint = new Vector3Int(lastRectPos.x * (maxWidth + roomOffset), lastRectPos.y * (maxHeight + roomOffset), 0);
+            InitRectangle(GameConfig.RectangleType.RectangleType_CommonRectangle);
+            startPointList.Add(startPoint);
+            startPointOffsetList.Add(startPointOffset);
+            heightList.Add(height);
+            widthList.Add(width);
+            startPointOffset += startPoint;
+            GenerateBasicRectangle();
+            if (roomIndex > 0)
+            {
+                GeneratePath(parent, roomIndex, lastDirection);
+            }
+            GenerateRoom(roomIndex);
+        }
+
+        //出生点放进出生房，传送门放在传送门房
+        InitialSpawnPoint.transform.position = GetRoomPos(InitialSpawnPointIndex);
+        GeneratePortal(GetRoomPos(InitialSpawnPointIndex + 1));
+        GenerateDoors();
+        GenerateTopWallAndDecoration();
+        StartCoroutine(GenerateShadows());
+    }
+
+    /// <summary>
+    /// 在parent房间四周随机找空格子（lastRectPos/lastDirection），四周都满时换一个已有房间
+    /// </summary>
+    private int FindFreeNeighbour(int parent)
+    {
+        Vector2Int[] directions = { Vector2Int.right, Vector2Int.up, Vector2Int.left, Vector2Int.down };
+        while (true)
+        {
+            int first = Random.Range(0, 4);
+            for (int i = 0; i < 4; i++)
+            {
+                lastDirection = (first + i) % 4;
+                lastRectPos = rectangleMatrix[parent] + directions[lastDirection];
+                if (!rectangleMatrix.Contains(lastRectPos))
+                {
+                    return parent;
+                }
+            }
+            parent = Random.Range(0, rectangleMatrix.Count);
+        }
+    }
+
+    /// <summary>
+    /// 生成连接路：两房的墙之间铺4格宽地板，两边是墙，并打通两房的墙
+    /// </summary>
+    private void GeneratePath(int from, int to, int direction)
+    {
+        bool horizontal = direction % 2 == 0;
+        bool forward = direction < 2;
+        Vector3Int fromMin = startPointList[from] + startPointOffsetList[from];
+        Vector3Int toMin = startPointList[to] + startPointOffsetList[to];
+        // Along the path: the wall line of each room that faces the other one.
+        int fromWall = horizontal ? (forward ? fromMin.x + widthList[from] - 1 : fromMin.x) : (forward ? fromMin.y + heightList[from] - 1 : fromMin.y);
+        int toWall = horizontal ? (forward ? toMin.x : toMin.x + widthList[to] - 1) : (forward ? toMin.y : toMin.y + heightList[to] - 1);
+        // Across the path: the centre line of the two slots.
+        int center = horizontal ? startPointList[from].y + maxHeight / 2 : startPointList[from].x + maxWidth / 2;
+        for (int i = Mathf.Min(fromWall, toWall); i <= Mathf.Max(fromWall, toWall); i++)
+        {
+            for (int j = -3; j <= 2; j++)
+            {
+                Vector3Int cell = horizontal ? new Vector3Int(i, center + j, 0) : new Vector3Int(center + j, i, 0);
+                if (j == -3 || j == 2)
+                {
+                    bottomWallTilemap.SetTile(cell, bottomWallTilebase[CurrentScene]);
+                }
+                else
+                {
+                    bottomWallTilemap.SetTile(cell, null);
+                    groundTilemap.SetTile(cell, groundTilebaseList[CurrentScene][0]);
+                }
+            }
+        }
+        // The path object sits at the from room's end of the gap between the walls, its trigger
+        // covering the gap; GenerateDoors puts the two doors from this position and size.
+        int length = Mathf.Abs(toWall - fromWall) - 1;
+        int start = forward ? fromWall + 1 : fromWall;
+        var pathObject = new GameObject("Path" + Paths.Count);
+        pathObject.transform.SetParent(RoomRoot);
+        pathObject.transform.position = horizontal ? new Vector3(start, center) : new Vector3(center - 1, start);
+        pathObject.AddComponent<TilemapPath>().Initialization(Paths.Count,
+            horizontal ? new Vector2(length, 4) : new Vector2(4, length),
+            horizontal ? new Vector2((forward ? 1 : -1) * length / 2f, 0) : new Vector2(1, (forward ? 1 : -1) * length / 2f));
+        Paths.Add(pathObject.transform);
+        pathMatrix.Add(new Vector2Int(from, to));
+    }
+
+    /// <summary>
+    /// 生成房间触发区和房间内容（道具、宝箱、boss、遮罩、可破坏物件）
+    /// </summary>
+    private void GenerateRoom(int index)
+    {
+        var roomObject = new GameObject("Room" + index);
+        roomObject.transform.SetParent(RoomRoot);
+        roomObject.transform.position = startPointOffset;
+        TilemapRoom room = index < battleRoomCount ? roomObject.AddComponent<TilemapNormalRoom>()
+            : tilemapRoomTypeList[index] == TilemapRoomType.TilemapRoomType_Shop ? roomObject.AddComponent<TilemapShopRoom>()
+            : roomObject.AddComponent<TilemapRoom>();
+        room.tilemapRoomType = tilemapRoomTypeList[index];
+        //触发区为墙内的地板
+        room.Initialization(index, new Vector2(width - 2, height - 2), new Vector2(width / 2f, height / 2f));
+        Vector3 roomPos = GetRoomPos(index);
+        switch (room.tilemapRoomType)
+        {
+            case TilemapRoomType.TilemapRoomType_Shop:
+                ((TilemapShopRoom)room).Setup(Instantiate(ShopProp, roomPos, Quaternion.identity, PropRoot).GetComponent<PropShop>());
+                break;
+            case TilemapRoomType.TilemapRoomType_Boss:
+                GenerateBoss(roomPos);
+                break;
+            case TilemapRoomType.TilemapRoomType_Coin:
+                Instantiate(CoinChest, roomPos, Quaternion.identity, PropRoot);
+                break;
+            case TilemapRoomType.TilemapRoomType_Treasure:
+                Instantiate(ArtifactChest, roomPos, Quaternion.identity, PropRoot);
+                break;
+            case TilemapRoomType.TilemapRoomType_Weapon:
+                GenerateWeaponChest(roomPos);
+                break;
+        }
+        if (index < battleRoomCount)
+        {
+            BattleRooms.Add((TilemapBattleRoom)room);
+            // Only battle rooms get a mask: LockDoors fades it out when the fight starts.
+            var mask = Instantiate(RoomMask, startPointOffset + new Vector3(width / 2f, height / 2f), Quaternion.identity, RoomRoot);
+            mask.transform.localScale = new Vector3(width, height, 1);
+            RoomMasks.Add(mask.GetComponent<FxRoomMask>());
+            //可破坏物件，离墙至少一格
+            for (int i = 2; i < width - 2; i++)
+            {
+                for (int j = 2; j < height - 2; j++)
+                {
+                    if (Random.Range(0, 100f) < destructibleObjectsRatio)
+                    {
+                        var destructibleObject = Instantiate(DestructibleObject[Random.Range(0, DestructibleObject.Length)],
+                            startPointOffset + new Vector3(i + 0.5f, j + 0.5f), Quaternion.identity, DestructibleObjectRoot);
+                        DestructibleObjects[index].Add(destructibleObject.transform);
+                    }
+                }
+            }
+        }
     }
 
     public void Clear()
