@@ -21,7 +21,7 @@ public class DefeatViewAction : BaseViewAction
     {
         if (defeatView == null)
         {
-            defeatView = ((DefeatView)ViewComponent);
+            defeatView = ViewComponent as DefeatView;
         }
 
         if (defeatView == null || !defeatView.gameObject.activeInHierarchy)

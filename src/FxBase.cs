@@ -1,4 +1,4 @@
-// Base of the spawned effects: placed at (or attached to) its target, fires onDelay after delayTime, and is destroyed after lifeTime (0 = kept).
+// Base of the spawned effects: placed at (or attached to) its target, fires onDelay after delayTime, and goes back to FxManager's pool after lifeTime (0 = kept).
 using System;
 using UnityEngine;
 
@@ -61,7 +61,7 @@ public class FxBase : MonoBehaviour
             lifeTimer -= Time.deltaTime;
             if (lifeTimer <= 0f)
             {
-                Destroy(gameObject);
+                Singleton<FxManager>.Get().DespawnFx(this);
             }
         }
     }

@@ -29,5 +29,6 @@ public class IPool : MonoBehaviour ,IRePoolable
 
     public void RePool(IPooler poolingScript)
     {
+        RePool(gameObject);
     }
 }

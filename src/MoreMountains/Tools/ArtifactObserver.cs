@@ -6,26 +6,22 @@ namespace MoreMountains.Tools
 {
     public static class ArtifactObserver
     {
-        private static List<ArtifactEntry> _artifactsList;
-
+        // Built from Resources on each read (Resources keeps the loaded assets), so it always holds the live assets.
         public static List<ArtifactEntry> ArtifactsList
         {
             get
             {
-                if (_artifactsList == null)
+                List<ArtifactEntry> artifactsList = new List<ArtifactEntry>();
+                foreach (ArtifactData data in Resources.LoadAll<ArtifactData>("Data"))
                 {
-                    _artifactsList = new List<ArtifactEntry>();
-                    foreach (ArtifactData data in Resources.LoadAll<ArtifactData>("Data"))
+                    int id = int.Parse(data.ItemID);
+                    while (artifactsList.Count < id)
                     {
-                        int id = int.Parse(data.ItemID);
-                        while (_artifactsList.Count < id)
-                        {
-                            _artifactsList.Add(new ArtifactEntry());
-                        }
-                        _artifactsList[id - 1].data = data;
+                        artifactsList.Add(new ArtifactEntry());
                     }
+                    artifactsList[id - 1].data = data;
                 }
-                return _artifactsList;
+                return artifactsList;
             }
         }
 

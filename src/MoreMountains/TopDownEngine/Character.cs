@@ -64,6 +64,15 @@ namespace MoreMountains.TopDownEngine
             if (CharacterType == CharacterTypes.Player && CharacterHealth != null && FindObjectOfType<LevelManager>() != null)
             {
                 CharacterHealth.LoadSavedValues();
+                if (CharacterArtifact != null && ES3.KeyExists(Datas.ExtraMagazine))
+                {
+                    // 庄园弹夹强化（每级 0.1）每层都加在弹夹加成上
+                    CharacterArtifact.MagazineSize += ES3.Load<float>(Datas.ExtraMagazine);
+                    if (CharacterHandleWeapon != null && CharacterHandleWeapon.CurrentWeapon != null)
+                    {
+                        CharacterHandleWeapon.CurrentWeapon.UpdateArtifact();
+                    }
+                }
             }
         }
 
@@ -138,7 +147,7 @@ namespace MoreMountains.TopDownEngine
         }
 
         /// <summary>
-        /// 存档：生命、护甲和当前武器栏位
+        /// 存档：生命、护甲、持有的神器和当前武器栏位（武器本身由武器栏 Inventory 在同一个 Save 事件里存）
         /// </summary>
         public virtual void Save()
         {
@@ -153,6 +162,12 @@ namespace MoreMountains.TopDownEngine
             {
                 ES3.Save<int>(Datas.WeaponIndex, CharacterInventory.CurrentWeaponSlot);
             }
+            int[] artifactList = new int[ArtifactManager.Instance.Content.Count];
+            for (int i = 0; i < artifactList.Length; i++)
+            {
+                artifactList[i] = int.Parse(ArtifactManager.Instance.Content[i].ItemID);
+            }
+            ES3.Save<int[]>(Datas.ArtifactList, artifactList);
         }
     }
 }

@@ -20,6 +20,7 @@ namespace MoreMountains.TopDownEngine
 
         protected CharacterHandleWeapon _handleWeapon;
         protected InventoryWeapon _equippedItem;
+        protected InventoryWeapon _otherItem;
         protected int _shownCoins = -1;
         protected int _shownKeys = -1;
         protected bool _inLevel;
@@ -104,7 +105,7 @@ namespace MoreMountains.TopDownEngine
         }
 
         /// <summary>
-        /// 当前栏位的武器有变化时装备它（栏位空则退到第一把武器），并刷新两个武器图标
+        /// 当前栏位的武器有变化时装备它（栏位空则退到第一把武器）；它或另一把武器有变化时刷新两个武器图标
         /// </summary>
         public virtual void RefreshEquippedWeapon()
         {
@@ -118,8 +119,15 @@ namespace MoreMountains.TopDownEngine
                 CurrentWeaponSlot = first;
             }
             InventoryWeapon item = SlotItem(CurrentWeaponSlot);
+            InventoryWeapon other = SlotItem(OtherWeaponSlot());
+            if (item == _equippedItem && other == _otherItem)
+            {
+                return;
+            }
+            _otherItem = other;
             if (item == _equippedItem)
             {
+                UpdateWeaponDisplay();
                 return;
             }
             _equippedItem = item;

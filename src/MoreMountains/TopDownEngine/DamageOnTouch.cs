@@ -1,4 +1,4 @@
-// The game's version of TopDownEngine's DamageOnTouch: damages the Health it touches, with critical hits and an owner Character.
+// The game's version of TopDownEngine's DamageOnTouch: damages the Health it touches, with critical hits, knockback and an owner Character.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -91,6 +91,13 @@ namespace MoreMountains.TopDownEngine
             LastDamageDealt = LastHitWasCritical ? DamageCaused * GameConstants.DamageRatio_Critical : DamageCaused;
             GameObject instigator = Owner != null ? Owner : (ownerCharacter != null ? ownerCharacter.gameObject : gameObject);
             health.Damage(LastDamageDealt, instigator, 0f, InvincibilityDuration);
+            // 击退：角色被推离伤害来源 ExtraKnockbackForce 的距离
+            if (target != null && ExtraKnockbackForce > 0f)
+            {
+                Vector3 direction = collider.transform.position - transform.position;
+                direction.z = 0f;
+                collider.transform.position += direction.normalized * ExtraKnockbackForce;
+            }
         }
     }
 }

@@ -67,13 +67,19 @@ namespace MoreMountains.TopDownEngine
         }
 
         /// <summary>
-        /// 读取存档中的生命和护甲，-1 表示新游戏（保持初始值）
+        /// 读取存档中的生命和护甲，-1 表示新游戏（初始值加庄园强化）
         /// </summary>
         public virtual void LoadSavedValues()
         {
             if (ES3.KeyExists(Datas.MaximumHealth) && ES3.Load<int>(Datas.MaximumHealth) != -1)
             {
                 MaximumHealth = ES3.Load<int>(Datas.MaximumHealth);
+            }
+            else if (ES3.KeyExists(Datas.ExtraHealth))
+            {
+                // 新游戏：加上庄园的属性强化
+                MaximumHealth += ES3.Load<int>(Datas.ExtraHealth);
+                CurrentHealth += ES3.Load<int>(Datas.ExtraHealth);
             }
             if (ES3.KeyExists(Datas.CurrentHealth) && ES3.Load<int>(Datas.CurrentHealth) != -1)
             {
@@ -82,6 +88,11 @@ namespace MoreMountains.TopDownEngine
             if (ES3.KeyExists(Datas.MaximumArmor) && ES3.Load<int>(Datas.MaximumArmor) != -1)
             {
                 MaximumArmor = ES3.Load<int>(Datas.MaximumArmor);
+            }
+            else if (ES3.KeyExists(Datas.ExtraArmor))
+            {
+                MaximumArmor += ES3.Load<int>(Datas.ExtraArmor);
+                CurrentArmor += ES3.Load<int>(Datas.ExtraArmor);
             }
             if (ES3.KeyExists(Datas.CurrentArmor) && ES3.Load<int>(Datas.CurrentArmor) != -1)
             {
@@ -170,7 +181,8 @@ namespace MoreMountains.TopDownEngine
                     }
                     else
                     {
-                        levelManager.SpawnEnemyReward(_character.IsElite, transform.position);
+                        // 精英怪：InitializationToElite 或刷怪时放大到精英体型
+                        levelManager.SpawnEnemyReward(_character.IsElite || transform.localScale.x >= GameConstants.EliteEnemy_BodyType, transform.position);
                     }
                 }
                 else
