@@ -70,6 +70,11 @@ public static class Program
                     Run(1, "next scene");
                     break;
                 case "next":
+                    if (UnityEngine.Object.FindObjectOfType<CGManager>() == null)
+                    {
+                        Console.WriteLine("next: no intro clips in this scene");
+                        break;
+                    }
                     CGManager.Get().PlayNextClip();
                     Run(1, "next clip");
                     if (Find("prefab_ui_loadingpanel") != null)

@@ -649,13 +649,20 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                 GenerateWeaponChest(roomPos);
                 break;
         }
+        // Rooms that fight get a mask, filed like their doors (boss at battleRoomCount, challenge at battleRoomCount + 1):
+        // LockDoors fades it out when the fight starts.
+        int maskIndex = index < battleRoomCount ? index : room.tilemapRoomType == TilemapRoomType.TilemapRoomType_Boss ? battleRoomCount
+            : room.tilemapRoomType == TilemapRoomType.TilemapRoomType_Challenge ? battleRoomCount + 1 : -1;
+        if (maskIndex >= 0)
+        {
+            var mask = Instantiate(RoomMask, startPointOffset + new Vector3(width / 2f, height / 2f), Quaternion.identity, RoomRoot);
+            mask.transform.localScale = new Vector3(width, height, 1);
+            while (RoomMasks.Count <= maskIndex) RoomMasks.Add(null);
+            RoomMasks[maskIndex] = mask.GetComponent<FxRoomMask>();
+        }
         if (index < battleRoomCount)
         {
             BattleRooms.Add((TilemapBattleRoom)room);
-            // Only battle rooms get a mask: LockDoors fades it out when the fight starts.
-            var mask = Instantiate(RoomMask, startPointOffset + new Vector3(width / 2f, height / 2f), Quaternion.identity, RoomRoot);
-            mask.transform.localScale = new Vector3(width, height, 1);
-            RoomMasks.Add(mask.GetComponent<FxRoomMask>());
             //可破坏物件，离墙至少一格
             for (int i = 2; i < width - 2; i++)
             {
