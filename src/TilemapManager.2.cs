@@ -626,6 +626,8 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
         roomObject.transform.position = startPointOffset;
         TilemapRoom room = index < battleRoomCount ? roomObject.AddComponent<TilemapNormalRoom>()
             : tilemapRoomTypeList[index] == TilemapRoomType.TilemapRoomType_Shop ? roomObject.AddComponent<TilemapShopRoom>()
+            // boss 房和挑战房也是战斗房（门和遮罩在 battleRoomCount / battleRoomCount + 1）
+            : tilemapRoomTypeList[index] == TilemapRoomType.TilemapRoomType_Boss || tilemapRoomTypeList[index] == TilemapRoomType.TilemapRoomType_Challenge ? roomObject.AddComponent<TilemapBattleRoom>()
             : roomObject.AddComponent<TilemapRoom>();
         room.tilemapRoomType = tilemapRoomTypeList[index];
         //触发区为墙内的地板
