@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using GameConfig;
 using MoreMountains.Tools;
@@ -9,16 +10,12 @@ using MoreMountains.TopDownEngine;
 using PathologicalGames;
 using UnityEngine;
 using UnityEngine.Tilemaps;
+using UnityEngine.UI;
 using Xunit;
 
-// Job 1 of issue 7: scene_game generates a floor on "GenerateMap" (LevelManager.Start sends it).
+// Issue 7: scene_game generates a floor on "GenerateMap" (LevelManager.Start sends it), the HUD's minimap follows the hero.
 public class FloorTests : GameTest
 {
-    class MiniMapProbe : BaseViewAction
-    {
-        public object[] Data;
-        public override void HandleNotification(NotificationData data) { Data = data.Data; }
-    }
 
     static GameObject Prefab(Transform holder, string name, params Type[] types)
     {
@@ -46,8 +43,10 @@ public class FloorTests : GameTest
         Prefab(camera.transform, "Background", typeof(MeshRenderer));
         Transform prefabs = new GameObject("Prefabs").transform;
         prefabs.gameObject.SetActive(false);
-        var hero = Prefab(prefabs, "Hero", typeof(Character)).GetComponent<Character>();
+        var hero = Prefab(prefabs, "Hero", typeof(BoxCollider2D), typeof(Character)).GetComponent<Character>();
         hero.CharacterType = Character.CharacterTypes.Player;
+        hero.Data = new CharacterData { Icon = new Sprite() };
+        hero.gameObject.AddComponent<CharacterHandleWeapon>().InitialWeapon = Prefab(hero.transform, "Gun", typeof(Weapon)).GetComponent<Weapon>();
         var level = new GameObject("LevelManager");
         level.AddComponent<BoxCollider>();
         level.AddComponent<LevelManager>().PlayerPrefabs = new[] { hero };
@@ -95,25 +94,26 @@ public class FloorTests : GameTest
         m.destructibleObjectsRatio = 3;
     }
 
-    TilemapManager LoadFloor(int currentLevel, MiniMapProbe probe)
+    // The first scene (UIRoot, App), then scene_game; LevelManager.Start opens the HUD.
+    TilemapManager LoadFloor(int currentLevel = 1)
     {
-        string streaming = Path.Combine(DataPath, "StreamingAssets");
-        Directory.CreateDirectory(streaming);
-        Environment.SetEnvironmentVariable("UNITY_STREAMING_ASSETS_PATH", streaming);
-        using (FileStream file = File.Create(Path.Combine(streaming, "tilemap.data")))
-            new BinaryFormatter().Serialize(file, new TilemapDatas[] { new TilemapDatas() });
-        ES3.Save("CharacterId", 1);
-        ES3.Save("CurrentWorld", 1);
+        BuildFirstScene();
+        Singleton<App>.Get().Start();
         ES3.Save("CurrentLevel", currentLevel);
-        ES3.Save("FreeSpaceEssenceDay", -1);
-        foreach (string key in Datas.TemporaryWeaponActived) ES3.Save(key, false);
         GameManager.NewGame = false;
-        Singleton<UINotify>.Get().RegisterObserver(UIEvent.GenerateMiniMap, probe);
         EngineHost.AddScene("scene_game", BuildGameScene);
         UnityEngine.SceneManagement.SceneManager.LoadScene("scene_game");
         EngineHost.Frames(5);
         return TilemapManager.Instance;
     }
+
+    static T[] MiniMap<T>() where T : Component
+    {
+        Transform maps = UnityEngine.Object.FindObjectOfType<GameView>().transform.Find("topright/minimap/mapmask/maps");
+        return Enumerable.Range(0, maps.childCount).Select(i => maps.GetChild(i).GetComponent<T>()).Where(v => v != null).ToArray();
+    }
+
+    static bool Located(RoomView view) => view.transform.Find("bg/active").gameObject.activeSelf;
 
     [Theory]
     [InlineData(1, 7)]
@@ -121,14 +121,16 @@ public class FloorTests : GameTest
     public void GenerateMapBuildsAWalledJoinedFloor(int currentLevel, int seed)
     {
         UnityEngine.Random.InitState(seed);
-        var probe = new MiniMapProbe();
-        TilemapManager m = LoadFloor(currentLevel, probe);
+        TilemapManager m = LoadFloor(currentLevel);
         bool bossLevel = currentLevel % m.LevelCountPerScene == 0;
 
-        Assert.NotNull(probe.Data);
-        var rects = (List<Vector2Int>)probe.Data[3];
-        var paths = (List<Vector2Int>)probe.Data[4];
-        int spawn = (int)probe.Data[5];
+        // The HUD is open and GenerateMiniMap drew a view per room and per path, the spawn room located.
+        List<Vector2Int> rects = m.rectangleMatrix, paths = m.pathMatrix;
+        RoomView[] roomViews = MiniMap<RoomView>();
+        Assert.Equal(rects.Count, roomViews.Length);
+        Assert.Equal(paths.Count, MiniMap<PathView>().Length);
+        int spawn = Array.FindIndex(roomViews, Located);
+        Assert.Equal(new Vector3(rects[spawn].x * 53, rects[spawn].y * 53), roomViews[spawn].transform.localPosition);
         Assert.Equal(m.battleRoomCount + (bossLevel ? 1 : m.specialRoomCount) + 2, rects.Count);
         Assert.Equal(rects.Count, rects.Distinct().Count());
         Assert.Equal(rects.Count - 1, paths.Count);
@@ -188,11 +190,133 @@ public class FloorTests : GameTest
         KeyOperatedZone[] doors = m.transform.Find("Doors").GetComponentsInChildren<KeyOperatedZone>();
         Assert.Equal(paths.Sum(p => (hasDoors(p.x) ? 1 : 0) + (hasDoors(p.y) ? 1 : 0)), doors.Length);
         Assert.All(doors, d => Assert.True(free(Vector3Int.FloorToInt(d.transform.position))));
-        m.LockDoors(0);
-        Assert.Equal(paths.Count(p => p.x == 0 || p.y == 0), doors.Count(d => d.Locked));
         Assert.Equal(m.battleRoomCount, m.BattleRooms.Count);
         Assert.Equal(bossLevel, rooms.Values.Any(r => r.tilemapRoomType == TilemapRoomType.TilemapRoomType_Boss));
         Assert.Equal(bossLevel, LevelManager.Instance.Boss != null);
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<Portal>());
+    }
+
+    static TilemapTerrain Terrain(TilemapManager m, bool path, int index) => m.transform.Find("Rooms")
+        .GetComponentsInChildren<TilemapTerrain>().Single(t => t.index == index && (t is TilemapPath) == path);
+
+    static void Enter(TilemapTerrain terrain, Component who) => typeof(TilemapTerrain)
+        .GetMethod("OnTriggerEnter2D", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(terrain, new object[] { who.GetComponent<Collider2D>() });
+
+    [Fact]
+    public void EnteringPathsAndRoomsMovesTheMiniMapAndASpecialRoomShowsItsGuideOnce()
+    {
+        TilemapManager m = LoadFloor();
+        InputManager.InputBlock = false;
+        RoomView[] rooms = MiniMap<RoomView>();
+        PathView[] paths = MiniMap<PathView>();
+        Transform maps = rooms[0].transform.parent, guide = UnityEngine.Object.FindObjectOfType<GameView>().transform.Find("guide");
+        Character hero = LevelManager.Instance.Players[0];
+        int spawn = Array.FindIndex(rooms, Located);
+        Assert.Equal(1, rooms.Count(r => r.gameObject.activeSelf));
+
+        // A path into a special room (not the shop, which opens its goods).
+        int p = m.pathMatrix.FindIndex(v => ((TilemapRoom)Terrain(m, false, v.y)).tilemapRoomType > TilemapRoomType.TilemapRoomType_Challenge
+            && ((TilemapRoom)Terrain(m, false, v.y)).tilemapRoomType != TilemapRoomType.TilemapRoomType_Shop);
+        int special = m.pathMatrix[p].y;
+        string page = ((TilemapRoom)Terrain(m, false, special)).tilemapRoomType.ToString().Substring(16).ToLower();
+
+        Enter(Terrain(m, true, p), hero);
+        Assert.Equal(UIConstants.Color_UI_Minimap_CurrentLocation, paths[p].transform.Find("bg").GetComponent<Image>().color);
+        Assert.True(rooms[m.pathMatrix[p].x].gameObject.activeSelf && rooms[special].gameObject.activeSelf);
+        Assert.False(Located(rooms[spawn]));
+
+        // Something else than the hero (an enemy) changes nothing.
+        var enemy = new GameObject("Enemy");
+        enemy.AddComponent<BoxCollider2D>();
+        enemy.AddComponent<Character>();
+        Enter(Terrain(m, false, special), enemy.transform);
+        Assert.False(Located(rooms[special]));
+
+        Enter(Terrain(m, false, special), hero);
+        EngineHost.Frames(40);
+        Assert.True(Located(rooms[special]));
+        Assert.Equal(UIConstants.Color_UI_Minimap_Explored, paths[p].transform.Find("bg").GetComponent<Image>().color);
+        Assert.Equal(-rooms[special].transform.localPosition, maps.localPosition);
+        Assert.All(m.pathMatrix.Select((v, i) => (v, i)).Where(e => e.v.x == special || e.v.y == special), e => Assert.True(paths[e.i].gameObject.activeSelf));
+        Assert.True(guide.Find(page).gameObject.activeSelf);
+        Assert.True(ES3.Load<bool>(char.ToUpper(page[0]) + page.Substring(1) + "Guide"));
+        Assert.True(InputManager.InputBlock);
+
+        guide.Find(page + "/btnnext").GetComponent<Button>().onClick.Invoke();
+        Assert.False(guide.Find(page).gameObject.activeSelf);
+        Assert.False(InputManager.InputBlock);
+        Enter(Terrain(m, true, p), hero);
+        Enter(Terrain(m, false, special), hero);
+        Assert.True(Located(rooms[special]));
+        Assert.False(guide.Find(page).gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void LockDoorsFadesTheRoomMaskAndLocksItsDoorsUnlockDoorsOpensThem()
+    {
+        TilemapManager m = LoadFloor();
+        KeyOperatedZone[] doors = m.transform.Find("Doors").GetComponentsInChildren<KeyOperatedZone>();
+        int challenge = m.transform.Find("Rooms").GetComponentsInChildren<TilemapRoom>()
+            .Single(r => r.tilemapRoomType == TilemapRoomType.TilemapRoomType_Challenge).index;
+        // Battle room 0 by its own index, the challenge room under battleRoomCount + 1.
+        foreach ((int room, int slot) in new[] { (0, 0), (challenge, m.battleRoomCount + 1) })
+        {
+            m.LockDoors(slot);
+            Assert.Equal(m.pathMatrix.Count(v => v.x == room || v.y == room), doors.Count(d => d.Locked && d.Closed));
+            EngineHost.Frames(40);
+            Assert.False(m.RoomMasks[slot].gameObject.activeSelf);
+            Assert.True(m.RoomMasks[1].gameObject.activeSelf);
+            m.UnlockDoors(slot);
+            Assert.DoesNotContain(doors, d => d.Locked || d.Closed);
+        }
+    }
+
+    [Fact]
+    public void CheckPointTakesFreeGroundOnlyAndGetRoomPosIsTheRoomCentre()
+    {
+        TilemapManager m = LoadFloor();
+        for (int i = 0; i < m.rectangleMatrix.Count; i++)
+            Assert.Equal(new Vector3(m.rectangleMatrix[i].x * 28 + 12, m.rectangleMatrix[i].y * 28 + 12), m.GetRoomPos(i));
+
+        // A barrel in a battle room: its cell is ground, but taken for that room.
+        Transform barrel = m.transform.Find("DestructibleObjects").GetChild(0);
+        Vector3Int cell = Vector3Int.FloorToInt(barrel.position);
+        int room = Enumerable.Range(0, m.battleRoomCount).Single(i => Mathf.Abs(m.GetRoomPos(i).x - barrel.position.x) < 12
+            && Mathf.Abs(m.GetRoomPos(i).y - barrel.position.y) < 12);
+        Assert.True(m.CheckPoint(cell));
+        Assert.False(m.CheckPoint(room, cell));
+        Assert.True(m.CheckPoint(99, cell));
+
+        Vector3Int centre = Vector3Int.FloorToInt(m.GetRoomPos(room));
+        Vector3Int corner = new Vector3Int(centre.x - 12 + (24 - m.widthList[room]) / 2, centre.y - 12 + (24 - m.heightList[room]) / 2, 0);
+        Assert.True(m.CheckPoint(room, centre));
+        Assert.False(m.CheckPoint(corner));
+        Assert.False(m.CheckPoint(corner - new Vector3Int(1, 1, 0)));
+        m.holesTilemap.SetTile(centre, new Tile());
+        Assert.False(m.CheckPoint(centre));
+        m.specialTerrainTilemap.SetTile(corner - new Vector3Int(1, 1, 0), new Tile());
+        Assert.True(m.CheckPoint(corner - new Vector3Int(1, 1, 0)));
+    }
+
+    [Fact]
+    public void WeaponChestQualityFollowsTheCumulativeTableAndPicksTheChestByQuality()
+    {
+        TilemapManager m = LoadFloor();
+        Transform props = m.transform.Find("Props");
+        var tiers = new HashSet<int>();
+        for (int seed = 0; seed < 500 && tiers.Count < 5; seed++)
+        {
+            UnityEngine.Random.InitState(seed);
+            int roll = UnityEngine.Random.Range(0, 100);
+            int tier = new[] { 50, 80, 90, 96 }.Count(t => roll >= t) + 1;
+            UnityEngine.Random.InitState(seed);
+            m.GenerateWeaponChest(Vector3.zero);
+            var chest = props.GetChild(props.childCount - 1).GetComponent<KeyOperatedWeaponChest>();
+            Assert.Equal("WeaponChest" + tier + "(Clone)", chest.name);
+            Assert.Equal(tier, (int)chest.Weapon.Quality);
+            Assert.Equal("02_0" + tier, chest.Weapon.ItemID);
+            tiers.Add(tier);
+        }
+        Assert.Equal(5, tiers.Count);
     }
 }
