@@ -15,7 +15,7 @@ public class FxBase : MonoBehaviour
     {
     }
 
-    // param[0]: a Vector3 position, or a Transform, Component or GameObject to follow.
+    // param[0]: a Vector3 position, or a Component (Transform, Character) to follow.
     public virtual void OnSpawn(params object[] param)
     {
         lifeTimer = lifeTime;
@@ -30,10 +30,6 @@ public class FxBase : MonoBehaviour
             else if (param[0] is Component component)
             {
                 target = component.transform;
-            }
-            else if (param[0] is GameObject gameObject)
-            {
-                target = gameObject.transform;
             }
         }
         if (target != null)

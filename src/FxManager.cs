@@ -21,7 +21,7 @@ public class FxManager
         }
     }
 
-    // param[0] is where it goes (a Vector3, a Transform, a Character or a GameObject); the rest is the effect's own.
+    // param[0] is where it goes (a Vector3, a Transform or a Character); the rest is the effect's own.
     public FxBase SpawnFx(string name, params object[] param)
     {
         FxBase fx = null;

@@ -41,9 +41,7 @@ public class BattleTests : GameTest
 
     static T New<T>(string name, Transform parent = null, params Type[] more) where T : Component
     {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent);
-        foreach (Type t in more) go.AddComponent(t);
+        var go = Make(name, parent, more);
         return go.GetComponent<T>() ?? go.AddComponent<T>();
     }
 
@@ -142,12 +140,7 @@ public class BattleTests : GameTest
         return room;
     }
 
-    // What the physics does when the hero's collider enters a trigger.
-    void Touch(Component trigger)
-    {
-        trigger.GetType().GetMethod("OnTriggerEnter2D", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
-            .Invoke(trigger, new object[] { hero.GetComponent<Collider2D>() });
-    }
+    void Touch(Component trigger) => Touch(trigger, hero);
 
     Character[] Enemies() => map.transform.Find("Enemies").GetComponentsInChildren<Character>();
 

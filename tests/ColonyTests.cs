@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using DG.Tweening;
 using MoreMountains.TopDownEngine;
 using UnityEngine;
@@ -89,21 +88,13 @@ public class ColonyTests : GameTest
 
     static T Child<T>(Component view, string path) where T : Component => view.transform.Find(path).GetComponent<T>();
 
-    static void Click(Component view, string path) => Child<Button>(view, path).onClick.Invoke();
-
-    static bool Shown(Component view, string path) => view.transform.Find(path).gameObject.activeSelf;
-
     static string Coin => Child<Text>(Open<ColonyView>(), "topright/coin/coinvalue").text;
-
-    // What the physics would send when the hero walks into or out of a talker's trigger.
-    static void Touch(TalkingObject talker, bool enter) => typeof(TalkingObject).GetMethod(enter ? "OnTriggerEnter2D" : "OnTriggerExit2D",
-        BindingFlags.Instance | BindingFlags.NonPublic).Invoke(talker, new object[] { Hero.GetComponent<Collider2D>() });
 
     static void Talk(TalkingObject talker)
     {
-        Touch(talker, true);
+        Touch(talker, Hero);
         Click(Open<ColonyView>(), "bottomright/pickup");
-        Touch(talker, false);
+        Touch(talker, Hero, false);
     }
 
     static int RewardAdsPlayed => AndroidJavaObject.Calls.Count(c => c.Member == "PlayRewardVideo");
@@ -179,9 +170,9 @@ public class ColonyTests : GameTest
         StartColony();
         ColonyView view = Open<ColonyView>();
         Assert.False(Shown(view, "bottomright/pickup"));
-        Touch(npcs[1], true);
+        Touch(npcs[1], Hero);
         Assert.True(Shown(view, "bottomright/pickup"));
-        Touch(npcs[1], false);
+        Touch(npcs[1], Hero, false);
         Assert.False(Shown(view, "bottomright/pickup"));
         MoreMountains.Tools.MMGameEvent.Trigger("Talking");
         Assert.Null(Open<TalkingView>());

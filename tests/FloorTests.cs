@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using GameConfig;
 using MoreMountains.Tools;
@@ -16,18 +15,9 @@ using Xunit;
 // Issue 7: scene_game generates a floor on "GenerateMap" (LevelManager.Start sends it), the HUD's minimap follows the hero.
 public class FloorTests : GameTest
 {
-
-    static GameObject Prefab(Transform holder, string name, params Type[] types)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(holder);
-        foreach (Type t in types) go.AddComponent(t);
-        return go;
-    }
-
     static Tilemap Map(GameObject parent, string name)
     {
-        return Prefab(parent.transform, name, typeof(Tilemap)).GetComponent<Tilemap>();
+        return Make(name, parent.transform, typeof(Tilemap)).GetComponent<Tilemap>();
     }
 
     static T[] Six<T>(T item) => Enumerable.Repeat(item, 6).ToArray();
@@ -40,13 +30,13 @@ public class FloorTests : GameTest
         new GameObject("GamePool").AddComponent<SpawnPool>().poolName = "GamePool";
         var camera = new GameObject("Main Camera") { tag = "MainCamera" };
         camera.AddComponent<Camera>();
-        Prefab(camera.transform, "Background", typeof(MeshRenderer));
+        Make("Background", camera.transform, typeof(MeshRenderer));
         Transform prefabs = new GameObject("Prefabs").transform;
         prefabs.gameObject.SetActive(false);
-        var hero = Prefab(prefabs, "Hero", typeof(BoxCollider2D), typeof(Character)).GetComponent<Character>();
+        var hero = Make("Hero", prefabs, typeof(BoxCollider2D), typeof(Character)).GetComponent<Character>();
         hero.CharacterType = Character.CharacterTypes.Player;
         hero.Data = new CharacterData { Icon = new Sprite() };
-        hero.gameObject.AddComponent<CharacterHandleWeapon>().InitialWeapon = Prefab(hero.transform, "Gun", typeof(Weapon)).GetComponent<Weapon>();
+        hero.gameObject.AddComponent<CharacterHandleWeapon>().InitialWeapon = Make("Gun", hero.transform, typeof(Weapon)).GetComponent<Weapon>();
         var level = new GameObject("LevelManager");
         level.AddComponent<BoxCollider>();
         level.AddComponent<LevelManager>().PlayerPrefabs = new[] { hero };
@@ -72,17 +62,17 @@ public class FloorTests : GameTest
         m.topWallTilebase = Six<TileBase>(new Tile { name = "topwall" });
         m.wallDecorationTilebase = Six<TileBase>(new Tile { name = "walldecoration" });
         m.InitialSpawnPoint = new GameObject("InitialSpawnPoint").AddComponent<CheckPoint>();
-        m.BossPrefabs = Six(Prefab(prefabs, "Boss", typeof(Character)).GetComponent<Character>());
-        m.HorizontalDoors = Six(Prefab(prefabs, "HorizontalDoor", typeof(BoxCollider2D), typeof(KeyOperatedZone)));
-        m.VerticalDoors = Six(Prefab(prefabs, "VerticalDoor", typeof(BoxCollider2D), typeof(KeyOperatedZone)));
-        m.RoomMask = Prefab(prefabs, "RoomMask", typeof(SpriteRenderer), typeof(FxRoomMask));
-        m.Portal = Prefab(prefabs, "Portal", typeof(Portal));
-        m.ArtifactChest = Prefab(prefabs, "ArtifactChest");
-        m.CoinChest = Prefab(prefabs, "CoinChest");
-        m.WeaponChest = Enumerable.Range(1, 5).Select(i => Prefab(prefabs, "WeaponChest" + i, typeof(KeyOperatedWeaponChest))).ToArray();
-        m.ShopProp = Prefab(prefabs, "Shop", typeof(PropShop));
-        m.DestructibleObject = new[] { Prefab(prefabs, "Barrel") };
-        m.WallDecorationObjects = Six(Prefab(prefabs, "WallDecoration"));
+        m.BossPrefabs = Six(Make("Boss", prefabs, typeof(Character)).GetComponent<Character>());
+        m.HorizontalDoors = Six(Make("HorizontalDoor", prefabs, typeof(BoxCollider2D), typeof(KeyOperatedZone)));
+        m.VerticalDoors = Six(Make("VerticalDoor", prefabs, typeof(BoxCollider2D), typeof(KeyOperatedZone)));
+        m.RoomMask = Make("RoomMask", prefabs, typeof(SpriteRenderer), typeof(FxRoomMask));
+        m.Portal = Make("Portal", prefabs, typeof(Portal));
+        m.ArtifactChest = Make("ArtifactChest", prefabs);
+        m.CoinChest = Make("CoinChest", prefabs);
+        m.WeaponChest = Enumerable.Range(1, 5).Select(i => Make("WeaponChest" + i, prefabs, typeof(KeyOperatedWeaponChest))).ToArray();
+        m.ShopProp = Make("Shop", prefabs, typeof(PropShop));
+        m.DestructibleObject = new[] { Make("Barrel", prefabs) };
+        m.WallDecorationObjects = Six(Make("WallDecoration", prefabs));
         m.LevelCountPerScene = 3;
         m.maxWidth = m.maxHeight = 24;
         m.minWidth = m.minHeight = 10;
@@ -199,9 +189,6 @@ public class FloorTests : GameTest
     static TilemapTerrain Terrain(TilemapManager m, bool path, int index) => m.transform.Find("Rooms")
         .GetComponentsInChildren<TilemapTerrain>().Single(t => t.index == index && (t is TilemapPath) == path);
 
-    static void Enter(TilemapTerrain terrain, Component who) => typeof(TilemapTerrain)
-        .GetMethod("OnTriggerEnter2D", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(terrain, new object[] { who.GetComponent<Collider2D>() });
-
     [Fact]
     public void EnteringPathsAndRoomsMovesTheMiniMapAndASpecialRoomShowsItsGuideOnce()
     {
@@ -220,7 +207,7 @@ public class FloorTests : GameTest
         int special = m.pathMatrix[p].y;
         string page = ((TilemapRoom)Terrain(m, false, special)).tilemapRoomType.ToString().Substring(16).ToLower();
 
-        Enter(Terrain(m, true, p), hero);
+        Touch(Terrain(m, true, p), hero);
         Assert.Equal(UIConstants.Color_UI_Minimap_CurrentLocation, paths[p].transform.Find("bg").GetComponent<Image>().color);
         Assert.True(rooms[m.pathMatrix[p].x].gameObject.activeSelf && rooms[special].gameObject.activeSelf);
         Assert.False(Located(rooms[spawn]));
@@ -229,10 +216,10 @@ public class FloorTests : GameTest
         var enemy = new GameObject("Enemy");
         enemy.AddComponent<BoxCollider2D>();
         enemy.AddComponent<Character>();
-        Enter(Terrain(m, false, special), enemy.transform);
+        Touch(Terrain(m, false, special), enemy.transform);
         Assert.False(Located(rooms[special]));
 
-        Enter(Terrain(m, false, special), hero);
+        Touch(Terrain(m, false, special), hero);
         EngineHost.Frames(40);
         Assert.True(Located(rooms[special]));
         Assert.Equal(UIConstants.Color_UI_Minimap_Explored, paths[p].transform.Find("bg").GetComponent<Image>().color);
@@ -245,8 +232,8 @@ public class FloorTests : GameTest
         guide.Find(page + "/btnnext").GetComponent<Button>().onClick.Invoke();
         Assert.False(guide.Find(page).gameObject.activeSelf);
         Assert.False(InputManager.InputBlock);
-        Enter(Terrain(m, true, p), hero);
-        Enter(Terrain(m, false, special), hero);
+        Touch(Terrain(m, true, p), hero);
+        Touch(Terrain(m, false, special), hero);
         Assert.True(Located(rooms[special]));
         Assert.False(guide.Find(page).gameObject.activeSelf);
     }

@@ -67,14 +67,6 @@ public class GuideTests : GameTest
 
     static Character Hero => GuideManager.Instance.Player;
 
-    static GameObject Find(Component view, string path) => Nova.Util.GetObjectExactMatch(view.gameObject, path);
-
-    static bool Shown(Component view, string path) => Find(view, path).activeSelf;
-
-    static void Click(Component view, string path) => Find(view, path).GetComponent<Button>().onClick.Invoke();
-
-    static string Label(Component view, string path) => Find(view, path).GetComponent<Text>().text;
-
     // What a trigger zone of the level sends when the hero walks in.
     static void Trigger() => Singleton<UINotify>.Get().SendNotification(UIEvent.OnGuideTriggerEnter);
 
@@ -113,10 +105,10 @@ public class GuideTests : GameTest
         Assert.True(InputManager.InputBlock);
         Click(view, "1/btnnext");
         Assert.True(!Shown(view, "1") && Shown(view, "2") && Shown(view, "joypad"));
-        Assert.False(Find(view, "joypad").GetComponent<VariableJoystick>().enabled);
+        Assert.False(Part(view, "joypad").GetComponent<VariableJoystick>().enabled);
         Click(view, "2/btnnext");
         Assert.False(Shown(view, "2"));
-        Assert.True(Find(view, "joypad").GetComponent<VariableJoystick>().enabled);
+        Assert.True(Part(view, "joypad").GetComponent<VariableJoystick>().enabled);
 
         Trigger();
         Assert.True(Shown(view, "3") && InputManager.InputBlock);
@@ -134,11 +126,11 @@ public class GuideTests : GameTest
         Vector3 before = Hero.transform.position;
         EngineHost.Frame();
         Assert.NotEqual(before, Hero.transform.position);
-        Button dodge = Find(view, "dodge").GetComponent<Button>();
+        Button dodge = Part(view, "dodge").GetComponent<Button>();
         Assert.False(dodge.interactable || Shown(view, "dodgeicon_enable"));
         EngineHost.Frames(70);
         Assert.True(dodge.interactable && Shown(view, "dodgeicon_enable"));
-        Assert.Equal(1f, Find(view, "dodgemask").GetComponent<Image>().fillAmount);
+        Assert.Equal(1f, Part(view, "dodgemask").GetComponent<Image>().fillAmount);
 
         // Shoot step: panel 6; its Next reveals shoot, second weapon and ammo, and fires one shot.
         Trigger();
@@ -148,7 +140,7 @@ public class GuideTests : GameTest
         Assert.False(InputManager.InputBlock);
         EngineHost.Frames(3);
         Assert.Equal("11/0", Label(view, "ammovalue"));
-        Assert.Equal(11f / 12f, Find(view, "ammoslider").GetComponent<Slider>().value, 3);
+        Assert.Equal(11f / 12f, Part(view, "ammoslider").GetComponent<Slider>().value, 3);
 
         // The pick-up button and the second weapon follow the same updates as the game screen.
         notify.SendNotification(UIEvent.UpdatePickUpButton, true);
@@ -157,11 +149,11 @@ public class GuideTests : GameTest
         Assert.False(Shown(view, "pickup"));
         Sprite icon = new Sprite { name = "weapon_08" };
         notify.SendNotification(UIEvent.UpdateSecondWeapon, new object[] { true, icon, 5, 20 });
-        Assert.Same(icon, Find(view, "secgunicon").GetComponent<Image>().sprite);
+        Assert.Same(icon, Part(view, "secgunicon").GetComponent<Image>().sprite);
         Assert.Equal("5", Label(view, "secgunammovalue"));
         notify.SendNotification(UIEvent.UpdateSecondWeaponAmmo, 4, 20);
         Assert.Equal("4", Label(view, "secgunammovalue"));
-        Assert.Equal(0.2f, Find(view, "secgunammoslider").GetComponent<Slider>().value, 3);
+        Assert.Equal(0.2f, Part(view, "secgunammoslider").GetComponent<Slider>().value, 3);
         notify.SendNotification(UIEvent.UpdateSecondWeapon, new object[] { false, null, 0, 0 });
         Assert.False(Shown(view, "secgun"));
 

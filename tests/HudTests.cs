@@ -24,17 +24,9 @@ public class HudTests : GameTest
     Character hero;
     InventoryWeapon gun2;
 
-    static GameObject Child(GameObject parent, string name, params Type[] types)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        foreach (Type t in types) go.AddComponent(t);
-        return go;
-    }
-
     static InventoryWeapon Gun(GameObject prefabs, string id)
     {
-        var weapon = Child(prefabs, id, typeof(Weapon), typeof(WeaponAmmo)).GetComponent<Weapon>();
+        var weapon = Make(id, prefabs.transform, typeof(Weapon), typeof(WeaponAmmo)).GetComponent<Weapon>();
         return new InventoryWeapon { ItemID = id, TargetInventoryName = "WeaponInventory", Icon = new Sprite { name = id }, EquippableWeapon = weapon, Ammo = 12, MaxAmmo = 36, FireRate = 0.1f };
     }
 
@@ -54,7 +46,7 @@ public class HudTests : GameTest
         var prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
         gun2 = Gun(prefabs, "gun2");
-        var h = Child(prefabs, "Hero", typeof(BoxCollider2D), typeof(Character), typeof(Health), typeof(CharacterHandleWeapon),
+        var h = Make("Hero", prefabs.transform, typeof(BoxCollider2D), typeof(Character), typeof(Health), typeof(CharacterHandleWeapon),
             typeof(CharacterInventory), typeof(CharacterDash2D), typeof(CharacterArtifact)).GetComponent<Character>();
         h.CharacterType = Character.CharacterTypes.Player;
         h.Data = new CharacterData { Icon = new Sprite { name = "hero" } };

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using MoreMountains.InventoryEngine;
 using MoreMountains.Tools;
@@ -6,20 +5,11 @@ using MoreMountains.TopDownEngine;
 using PathologicalGames;
 using UnityEngine;
 using UnityEngine.Tilemaps;
-using UnityEngine.UI;
 using Xunit;
 
 // Issue 10: relics granted, stacked, offered on the reward screen, dropped by the boss, kept across floors, listed on pause.
 public class RelicTests : GameTest
 {
-    static GameObject Prefab(Transform holder, string name, params Type[] types)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(holder);
-        foreach (Type t in types) go.AddComponent(t);
-        return go;
-    }
-
     // What a level scene holds for relics: the managers, the two inventories, the hero prefab with a gun, pool prefabs.
     static void BuildLevelScene()
     {
@@ -31,9 +21,9 @@ public class RelicTests : GameTest
         new GameObject("WeaponInventory").AddComponent<Inventory>().Persistent = false;
         Transform prefabs = new GameObject("Prefabs").transform;
         prefabs.gameObject.SetActive(false);
-        var gun = Prefab(prefabs, "Gun", typeof(Weapon), typeof(WeaponAmmo)).GetComponent<Weapon>();
+        var gun = Make("Gun", prefabs, typeof(Weapon), typeof(WeaponAmmo)).GetComponent<Weapon>();
         var weaponData = new InventoryWeapon { ItemID = "gun", TargetInventoryName = "WeaponInventory", EquippableWeapon = gun };
-        var hero = Prefab(prefabs, "Hero", typeof(Character), typeof(Health), typeof(CharacterArtifact), typeof(CharacterMovement),
+        var hero = Make("Hero", prefabs, typeof(Character), typeof(Health), typeof(CharacterArtifact), typeof(CharacterMovement),
             typeof(CharacterHandleWeapon), typeof(CharacterInventory), typeof(BoxCollider2D)).GetComponent<Character>();
         hero.CharacterType = Character.CharacterTypes.Player;
         hero.Data = new CharacterData();
@@ -42,8 +32,8 @@ public class RelicTests : GameTest
         level.AddComponent<BoxCollider>();
         var levelManager = level.AddComponent<LevelManager>();
         levelManager.PlayerPrefabs = new[] { hero };
-        levelManager.CoinPrefabs = Enumerable.Range(0, 4).Select(i => Prefab(prefabs, "Coin" + i)).ToArray();
-        levelManager.AmmoPrefab = new[] { Prefab(prefabs, "Ammo0"), Prefab(prefabs, "Ammo1") };
+        levelManager.CoinPrefabs = Enumerable.Range(0, 4).Select(i => Make("Coin" + i, prefabs)).ToArray();
+        levelManager.AmmoPrefab = new[] { Make("Ammo0", prefabs), Make("Ammo1", prefabs) };
     }
 
     // Starts the UI as App does, then loads a floor: LevelManager.Start sends "Load" and makes the hero.
@@ -103,7 +93,7 @@ public class RelicTests : GameTest
         Assert.Equal(health.MaximumHealth, health.CurrentHealth);
         Assert.Equal(20, hero.CharacterInventory.MainInventory.GetQuantity("coin"));
         Assert.Equal(new[] { "23", "1", "73", "3", "9" }, ArtifactManager.Instance.Content.Select(a => a.ItemID));
-        Assert.Equal(ArtifactObserver.GetArtifactData(9).ShortDescription, Label(UnityEngine.Object.FindObjectOfType<GameView>(), "newartifacttips/info").text);
+        Assert.Equal(ArtifactObserver.GetArtifactData(9).ShortDescription, Label(UnityEngine.Object.FindObjectOfType<GameView>(), "newartifacttips/info"));
     }
 
     [Fact]
@@ -139,10 +129,6 @@ public class RelicTests : GameTest
         Assert.Equal(6, pool.childCount);
     }
 
-    static Text Label(Component view, string path) => view.transform.Find(path).GetComponent<Text>();
-
-    static void Click(Component view, string path) => view.transform.Find(path).GetComponent<Button>().onClick.Invoke();
-
     [Fact]
     public void TheRewardScreenOffersThreeNewRelicsAndSellsTheChosenOne()
     {
@@ -159,10 +145,10 @@ public class RelicTests : GameTest
         var view = UnityEngine.Object.FindObjectOfType<ArtifactRewardView>();
         Assert.True(InputManager.InputBlock);
         Transform grid = view.transform.Find("bottom/Grid");
-        var offered = Enumerable.Range(0, 3).Select(i => ArtifactObserver.ArtifactsList.First(e => e.data?.ItemName == Label(grid.GetChild(i), "name").text).data).ToList();
+        var offered = Enumerable.Range(0, 3).Select(i => ArtifactObserver.ArtifactsList.First(e => e.data?.ItemName == Label(grid.GetChild(i), "name")).data).ToList();
         Assert.Equal(3, offered.Distinct().Count());
         Assert.All(offered, a => Assert.True(a.Class > 0 && a.ItemID != "1" && a.ItemID != "23"));
-        Assert.Equal("20", Label(view, "bottom/coin/coinvalue").text);
+        Assert.Equal("20", Label(view, "bottom/coin/coinvalue"));
 
         // Confirm with nothing selected does nothing.
         Click(view, "bottom/selectbtn");
@@ -185,7 +171,7 @@ public class RelicTests : GameTest
         Assert.Equal(20, main.GetQuantity("coin"));
         SingletonMonoBehaviour<AdManager>.Get().OnAdPlayed();
         Assert.Equal(120, main.GetQuantity("coin"));
-        Assert.Equal("120", Label(view, "bottom/coin/coinvalue").text);
+        Assert.Equal("120", Label(view, "bottom/coin/coinvalue"));
         Assert.False(view.transform.Find("bottom/adbtn").gameObject.activeSelf);
 
         Click(view, "bottom/selectbtn");
@@ -204,7 +190,7 @@ public class RelicTests : GameTest
         Grant(41);
         var view = Singleton<UIManager>.Get().CreateView(UI_Type_Enum.E_ArtifactRewardView);
         Transform grid = view.transform.Find("bottom/Grid");
-        int free = Enumerable.Range(0, 3).Single(i => Label(grid.GetChild(i), "num").text == "免费");
+        int free = Enumerable.Range(0, 3).Single(i => Label(grid.GetChild(i), "num") == "免费");
         Click(grid.GetChild(free), "base1");
         Click(view, "bottom/selectbtn");
         Assert.Equal(2, ArtifactManager.Instance.Content.Count);
@@ -268,12 +254,12 @@ public class RelicTests : GameTest
         var pause = Singleton<UIManager>.Get().CreateView(UI_Type_Enum.E_Pause);
         Transform grid = pause.transform.Find("artifact/artifactlist/artifactlistbase/scrollview/viewport/artifactlistgrid");
         Assert.Equal(2, grid.childCount);
-        Text name = Label(pause, "artifact/artifactinfo/artifactname");
-        Assert.Equal(ArtifactObserver.GetArtifactData(1).ItemName, name.text);
+        const string name = "artifact/artifactinfo/artifactname";
+        Assert.Equal(ArtifactObserver.GetArtifactData(1).ItemName, Label(pause, name));
         Assert.True(grid.GetChild(0).Find("select").gameObject.activeSelf);
 
         Click(grid.GetChild(1), "icon");
-        Assert.Equal(ArtifactObserver.GetArtifactData(23).ItemName, name.text);
+        Assert.Equal(ArtifactObserver.GetArtifactData(23).ItemName, Label(pause, name));
         Assert.False(grid.GetChild(0).Find("select").gameObject.activeSelf);
         Assert.True(grid.GetChild(1).Find("select").gameObject.activeSelf);
     }

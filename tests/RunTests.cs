@@ -1,8 +1,8 @@
 using System.IO;
-using System.Reflection;
 using MoreMountains.InventoryEngine;
 using MoreMountains.Tools;
 using MoreMountains.TopDownEngine;
+using PathologicalGames;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Tilemaps;
@@ -42,6 +42,7 @@ public class RunTests : GameTest
         new GameObject("MainInventory").AddComponent<Inventory>();
         new GameObject("WeaponInventory").AddComponent<Inventory>().Content = new InventoryItem[2];
         new GameObject("CameraController").AddComponent<CinemachineCameraController>();
+        new GameObject("GamePool").AddComponent<SpawnPool>().poolName = "GamePool";
         TilemapManager tilemapManager = new GameObject("TilemapManager").AddComponent<TilemapManager>();
         tilemapManager.wallsShadowTilemap = new GameObject("WallsShadow").AddComponent<Tilemap>();
         tilemapManager.LevelCountPerScene = 5;
@@ -90,7 +91,7 @@ public class RunTests : GameTest
     Character NewRun()
     {
         Launch();
-        Enter(colonyHero);
+        Enter(colonyHero.transform);
         Click(Open<SubView>(), "btns/confirmbtn");
         return EnterFloor();
     }
@@ -102,13 +103,10 @@ public class RunTests : GameTest
         Assert.True(done());
     }
 
-    void Enter(GameObject who) => typeof(ButtonActivated).GetMethod("OnTriggerEnter2D", BindingFlags.NonPublic | BindingFlags.Instance)
-        .Invoke(portal, new object[] { who.GetComponent<Collider2D>() });
+    void Enter(Component who) => Touch(portal, who);
 
     static T Open<T>() where T : BaseView => Object.FindObjectOfType<T>();
     static T Part<T>(BaseView view, string path) => Nova.Util.GetObjectExactMatch(view.gameObject, path).GetComponent<T>();
-    static void Click(BaseView view, string path) => Part<Button>(view, path).onClick.Invoke();
-    static string TextOf(BaseView view, string path) => Part<Text>(view, path).text;
     static ArtifactData Relic(string id) => new ArtifactData { ItemID = id };
     static InventoryWeapon Weapon(string name, int damage) => new InventoryWeapon { name = name, ItemName = name, Damage = damage };
 
@@ -135,12 +133,12 @@ public class RunTests : GameTest
         MMSaveLoadManager.Save(new Inventory.SerializedInventory(), "WeaponInventory.inventory", "Inventory");
         GameManager.Instance.PassRoomCount = 5;
 
-        Enter(colonyHero);
+        Enter(colonyHero.transform);
         // Wiped on entry, before the confirm.
         Assert.False(Directory.Exists(Path.Combine(DataPath, "MMData", "Inventory")));
         Assert.Equal(0, GameManager.Instance.PassRoomCount);
         SubView ask = Open<SubView>();
-        Assert.Equal("开始挑战", TextOf(ask, "title"));
+        Assert.Equal("开始挑战", Label(ask, "title"));
         Click(ask, "btns/confirmbtn");
         Assert.True(GameManager.IsGaming);
         Character hero = EnterFloor();
@@ -151,9 +149,9 @@ public class RunTests : GameTest
         Assert.Equal(5, hero.CharacterHealth.CurrentArmor);
 
         GameManager.Instance.ArtifactRewardCounter = 2;
-        Enter(hero.gameObject);
+        Enter(hero);
         ask = Open<SubView>();
-        Assert.Equal("进入传送门", TextOf(ask, "title"));
+        Assert.Equal("进入传送门", Label(ask, "title"));
         Click(ask, "btns/confirmbtn");
         Assert.Equal(0, GameManager.Instance.ArtifactRewardCounter);
         EnterFloor();
@@ -203,10 +201,10 @@ public class RunTests : GameTest
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal(Character.CharacterConditions.Paused, hero.ConditionState);
         PauseView pause = Open<PauseView>();
-        Assert.Equal("Hero", TextOf(pause, "charactername"));
-        Assert.Equal("7", TextOf(pause, "grid/damage/value"));
+        Assert.Equal("Hero", Label(pause, "charactername"));
+        Assert.Equal("7", Label(pause, "grid/damage/value"));
         Click(pause, "base2");
-        Assert.Equal("12", TextOf(pause, "grid/damage/value"));
+        Assert.Equal("12", Label(pause, "grid/damage/value"));
 
         Click(pause, "topright/aimassistbtn");
         Click(pause, "topright/bloombtn");
@@ -242,7 +240,7 @@ public class RunTests : GameTest
         Click(Open<GameView>(), "topright/pause");
         Click(Open<PauseView>(), "bottomleft/exitbtn");
         SubView ask = Open<SubView>();
-        Assert.Equal("放弃挑战", TextOf(ask, "title"));
+        Assert.Equal("放弃挑战", Label(ask, "title"));
         Click(ask, "btns/confirmbtn");
         Assert.True(GameManager.IsDying);
         Assert.Equal("prefab_ui_victorypanel", Open<DefeatView>().name);
@@ -285,7 +283,7 @@ public class RunTests : GameTest
         Assert.Equal(8, hero.CharacterHealth.CurrentHealth);
 
         Click(Die(hero, slime), "bottom/cancelbtn");
-        Assert.Equal("Slime", TextOf(Open<DefeatView>(), "main/enemy/name"));
+        Assert.Equal("Slime", Label(Open<DefeatView>(), "main/enemy/name"));
     }
 
     [Fact]
@@ -300,15 +298,15 @@ public class RunTests : GameTest
 
         Click(Die(hero, null), "bottom/cancelbtn");
         DefeatView defeat = Open<DefeatView>();
-        Assert.Equal("陷阱", TextOf(defeat, "main/enemy/name"));
+        Assert.Equal("陷阱", Label(defeat, "main/enemy/name"));
         int paid = ES3.Load<int>(Datas.SpaceEssence) - 100;
         Assert.InRange(paid, 5 * 68 + 12 + 2 * 6, 5 * 98 + 18 + 2 * 9);
-        Assert.Equal("100", TextOf(defeat, "main/score/total/score"));
+        Assert.Equal("100", Label(defeat, "main/score/total/score"));
 
         GameObject ad = Part<Button>(defeat, "btns/ad").gameObject;
         RunUntil(() => ad.activeSelf);
-        Assert.Equal("5", TextOf(defeat, "main/score/room/value"));
-        Assert.Equal((100 + paid).ToString(), TextOf(defeat, "main/score/total/score"));
+        Assert.Equal("5", Label(defeat, "main/score/room/value"));
+        Assert.Equal((100 + paid).ToString(), Label(defeat, "main/score/total/score"));
 
         Click(defeat, "btns/ad");
         Assert.Equal(100 + paid, ES3.Load<int>(Datas.SpaceEssence));
@@ -317,7 +315,7 @@ public class RunTests : GameTest
         Assert.Equal(100 + 2 * paid, ES3.Load<int>(Datas.SpaceEssence));
         Assert.False(ad.activeSelf);
         EngineHost.Frames(12);
-        Assert.Equal((100 + 2 * paid).ToString(), TextOf(defeat, "main/score/total/score"));
+        Assert.Equal((100 + 2 * paid).ToString(), Label(defeat, "main/score/total/score"));
     }
 
     [Fact]
@@ -358,9 +356,9 @@ public class RunTests : GameTest
         GameManager.Instance.PassRoomCount = 4;
         TilemapManager.Instance.CurrentTotalLevel = 15;
 
-        Enter(hero.gameObject);
+        Enter(hero);
 
-        // No ad        Assert.Equal("prefab_ui_victorypanel", Open<DefeatView>().name);
+        Assert.Equal("prefab_ui_victorypanel", Open<DefeatView>().name);
         Assert.InRange(ES3.Load<int>(Datas.SpaceEssence), 4 * 68, 4 * 98);
         EngineHost.Frames(3);
         Assert.Equal("scene_game", SceneManager.GetActiveScene().name);

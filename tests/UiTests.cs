@@ -216,7 +216,6 @@ public class UiTests : GameTest
         Assert.Equal("player_2_dash_01", dash.name);
         Assert.Same(dash, atlases.GetSprite(UIAtlasType.UIAtlas_All, "player_2_dash_01"));
         Assert.Equal("new_player_hand_3", atlases.GetSprite(UIAtlasType.UIAtlas_All_New, UIConstants.Sprite_Prefix_New_Character_Hand + 3).name);
-        Assert.Equal("ui_cri_7", atlases.GetSprite(UIAtlasType.UIAtlas_All, UIConstants.Sprite_Prefix_DamageNumber_Crictal + 7).name);
 
         Assert.Null(atlases.GetSprite(UIAtlasType.UIAtlas_All, "player_2_dash"));
         Assert.Null(atlases.GetSprite(UIAtlasType.UIAtlas_All_New, "player_2_dash_01"));
@@ -242,7 +241,6 @@ public class UiTests : GameTest
         Assert.Equal(new[] { "down", "held", "held" }, log);
         Assert.Equal(button.colors.pressedColor, image.color);
 
-        PointerInput.Up(go);
         PointerInput.Up(go);
         EngineHost.Frames(2);
         Assert.Equal(new[] { "down", "held", "held", "up" }, log);

@@ -20,9 +20,6 @@ public class UpgradeTests : GameTest
 
     static BaseView Open(UI_Type_Enum type) => Singleton<UIManager>.Get().CreateView(type);
 
-    static GameObject Child(BaseView view, string path) => Nova.Util.GetObjectExactMatch(view.gameObject, path);
-    static void Click(BaseView view, string path) => Child(view, path).GetComponent<Button>().onClick.Invoke();
-    static string Label(BaseView view, string path) => Child(view, path).GetComponent<Text>().text;
     static int AdsAsked() => AndroidJavaObject.Calls.Count(c => c.Member == "PlayRewardVideo");
 
     // What TilemapManager.Awake does at a new game's first floor.
@@ -75,10 +72,10 @@ public class UpgradeTests : GameTest
         Click(view, "bottom/donatebtn"); // 500 left: too little
         Assert.Equal(500, ES3.Load<int>(Datas.SpaceEssence));
         Assert.Equal(20, ES3.Load<int>(Datas.ExtraArtifactProgress));
-        Assert.Equal(0.1f, Child(view, "bottom/slider").GetComponent<Slider>().value, 3);
+        Assert.Equal(0.1f, Part(view, "bottom/slider").GetComponent<Slider>().value, 3);
         Assert.Equal("20", Label(view, "bottom/donate/num"));
-        Assert.Equal(UIConstants.Color_UI_ArtifactDonate_Text_Unlock, Child(view, "bottom/progress/p0").GetComponent<Image>().color);
-        Assert.Equal(UIConstants.Color_UI_ArtifactDonate_Text_Lock, Child(view, "bottom/progress/p25").GetComponent<Image>().color);
+        Assert.Equal(UIConstants.Color_UI_ArtifactDonate_Text_Unlock, Part(view, "bottom/progress/p0").GetComponent<Image>().color);
+        Assert.Equal(UIConstants.Color_UI_ArtifactDonate_Text_Lock, Part(view, "bottom/progress/p25").GetComponent<Image>().color);
 
         // The ad rewards only when it completes, once a day.
         Click(view, "bottom/adbtn");
@@ -86,8 +83,8 @@ public class UpgradeTests : GameTest
         AdManager.Get().OnAdPlayed();
         Assert.Equal(32, ES3.Load<int>(Datas.ExtraArtifactProgress));
         Assert.Equal(Today, ES3.Load<int>(Datas.ExtraArtifactDonateAd));
-        Assert.True(Child(view, "bottom/admask").activeSelf);
-        Assert.Equal(UIConstants.Color_UI_ArtifactDonate_Frame_Unlock, Child(view, "bottom/item1/frame1").GetComponent<Image>().color);
+        Assert.True(Shown(view, "bottom/admask"));
+        Assert.Equal(UIConstants.Color_UI_ArtifactDonate_Frame_Unlock, Part(view, "bottom/item1/frame1").GetComponent<Image>().color);
         int asked = AdsAsked();
         Click(view, "bottom/adbtn");
         Assert.Equal(asked, AdsAsked());
@@ -96,8 +93,8 @@ public class UpgradeTests : GameTest
         ES3.Save(Datas.ExtraArtifactDonateAd, OtherDay);
         view.Destroy();
         view = Open(UI_Type_Enum.E_ExtraArtifact);
-        Assert.True(Child(view, "bottom/adbtn/redpoint").activeSelf);
-        Assert.False(Child(view, "bottom/admask").activeSelf);
+        Assert.True(Shown(view, "bottom/adbtn/redpoint"));
+        Assert.False(Shown(view, "bottom/admask"));
         Click(view, "bottom/adbtn");
         AdManager.Get().OnAdPlayed();
         Assert.Equal(44, ES3.Load<int>(Datas.ExtraArtifactProgress));
@@ -109,7 +106,7 @@ public class UpgradeTests : GameTest
         view = Open(UI_Type_Enum.E_ExtraArtifact);
         Click(view, "bottom/donatebtn");
         Assert.Equal(200, ES3.Load<int>(Datas.ExtraArtifactProgress));
-        Assert.False(Child(view, "bottom/donatebtn").activeSelf);
+        Assert.False(Shown(view, "bottom/donatebtn"));
         Click(view, "bottom/donatebtn");
         Assert.Equal(3000, ES3.Load<int>(Datas.SpaceEssence));
 
@@ -153,7 +150,7 @@ public class UpgradeTests : GameTest
         Click(view, "bottom/artifact72/buybtn"); // 600 left: too little
         Assert.True(ES3.Load<bool>(Datas.TemporaryArtifact71Actived));
         Assert.False(ES3.Load<bool>(Datas.TemporaryArtifact72Actived));
-        Assert.True(Child(view, "bottom/artifact71/actived").activeSelf);
+        Assert.True(Shown(view, "bottom/artifact71/actived"));
         Click(view, "bottom/artifact72/adbtn");
         Assert.False(ES3.Load<bool>(Datas.TemporaryArtifact72Actived));
         AdManager.Get().OnAdPlayed();
@@ -172,7 +169,7 @@ public class UpgradeTests : GameTest
         ES3.Save(Datas.TemporaryArtifact72Lv, 4);
         view.Destroy();
         view = Open(UI_Type_Enum.E_TemporaryArtifactUpgrade);
-        Assert.False(Child(view, "bottom/artifact72/upgradebtn").activeSelf);
+        Assert.False(Shown(view, "bottom/artifact72/upgradebtn"));
         Click(view, "bottom/artifact72/upgradebtn"); // at the cap
         Assert.Equal(4, ES3.Load<int>(Datas.TemporaryArtifact72Lv));
 
@@ -184,7 +181,7 @@ public class UpgradeTests : GameTest
         // Today's ad for 72 is spent: a second one asks for no ad.
         view.Destroy();
         view = Open(UI_Type_Enum.E_TemporaryArtifact);
-        Assert.True(Child(view, "bottom/artifact72/admask").activeSelf);
+        Assert.True(Shown(view, "bottom/artifact72/admask"));
         int asked = AdsAsked();
         Click(view, "bottom/artifact72/adbtn");
         Assert.Equal(asked, AdsAsked());
@@ -220,7 +217,7 @@ public class UpgradeTests : GameTest
         Assert.True(ES3.Load<bool>(Datas.TemporaryWeaponActived[0]));
         Assert.False(ES3.Load<bool>(Datas.TemporaryWeaponActived[2]));
         Assert.Equal(0, ES3.Load<int>(Datas.SpaceEssence));
-        Assert.True(Child(view, "bottom/weapon1/actived").activeSelf);
+        Assert.True(Shown(view, "bottom/weapon1/actived"));
 
         NewGame();
         Character hero = StartRun();

@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using System.Reflection;
 using MoreMountains.InventoryEngine;
 using MoreMountains.Tools;
 using MoreMountains.TopDownEngine;
@@ -12,21 +10,6 @@ using Xunit;
 public class WeaponTests : GameTest
 {
     const int WallLayer = 8, EnemyLayer = 13;
-
-    static GameObject Go(string name, Transform parent, params Type[] types)
-    {
-        var go = new GameObject(name);
-        if (parent != null) go.transform.SetParent(parent);
-        foreach (Type t in types) go.AddComponent(t);
-        return go;
-    }
-
-    // What the physics does when a trigger overlaps a collider.
-    static void Touch(Component receiver, GameObject other)
-    {
-        receiver.GetType().GetMethod("OnTriggerEnter2D", BindingFlags.Instance | BindingFlags.NonPublic)
-            .Invoke(receiver, new object[] { other.GetComponent<Collider2D>() });
-    }
 
     static Character Body(string name, Character.CharacterTypes type, Vector3 at, int layer, int hp = 20)
     {
@@ -44,15 +27,15 @@ public class WeaponTests : GameTest
     // A character holding a laser weapon whose pooler serves a laser prefab (Model/Scaler/beam sprite, Model/BulletImpact).
     static LaserWeapon Laser(Character owner, AudioClip clip)
     {
-        Transform prefabs = Go("Prefabs", null).transform;
+        Transform prefabs = Make("Prefabs").transform;
         prefabs.gameObject.SetActive(false);
-        var laser = Go("Laser", prefabs, typeof(BoxCollider2D), typeof(DamageOnTouch), typeof(Laser));
+        var laser = Make("Laser", prefabs, typeof(BoxCollider2D), typeof(DamageOnTouch), typeof(Laser));
         laser.GetComponent<Laser>().ObstacleMask = (1 << WallLayer) | (1 << EnemyLayer);
-        var model = Go("Model", laser.transform);
-        Go("Beam", Go("Scaler", model.transform).transform, typeof(SpriteRenderer));
-        Go("BulletImpact", model.transform);
+        var model = Make("Model", laser.transform);
+        Make("Beam", Make("Scaler", model.transform).transform, typeof(SpriteRenderer));
+        Make("BulletImpact", model.transform);
 
-        var weaponGo = Go("LaserWeapon", owner.transform, typeof(WeaponAim), typeof(MMSimpleObjectPooler));
+        var weaponGo = Make("LaserWeapon", owner.transform, typeof(WeaponAim), typeof(MMSimpleObjectPooler));
         var pooler = weaponGo.GetComponent<MMSimpleObjectPooler>();
         pooler.GameObjectToPool = laser;
         pooler.PoolSize = 1;
@@ -73,7 +56,7 @@ public class WeaponTests : GameTest
         var hero = Body("Hero", Character.CharacterTypes.Player, Vector3.zero, 9);
         var clip = new AudioClip();
         LaserWeapon weapon = Laser(hero, clip);
-        var wall = Go("Wall", null, typeof(BoxCollider2D));
+        var wall = Make("Wall", null, typeof(BoxCollider2D));
         wall.layer = WallLayer;
         wall.transform.position = new Vector3(5, 0, 0);
         var enemy = Body("Enemy", Character.CharacterTypes.AI, new Vector3(9, 0, 0), EnemyLayer);
@@ -91,8 +74,8 @@ public class WeaponTests : GameTest
         EngineHost.Frame();
         Assert.Equal(7.5f, beam.GetComponent<BoxCollider2D>().size.x, 3);
 
-        Touch(beam.GetComponent<DamageOnTouch>(), enemy.gameObject);
-        Touch(beam.GetComponent<DamageOnTouch>(), hero.gameObject);
+        Touch(beam.GetComponent<DamageOnTouch>(), enemy);
+        Touch(beam.GetComponent<DamageOnTouch>(), hero);
         Assert.Equal(20 - weapon.DamageCaused, enemy.GetComponent<Health>().CurrentHealth);
         Assert.Equal(20, hero.GetComponent<Health>().CurrentHealth);
 
@@ -183,8 +166,8 @@ public class WeaponTests : GameTest
         var hero = Body("Hero", Character.CharacterTypes.Player, Vector3.zero, 9);
         var enemy = Body("Enemy", Character.CharacterTypes.AI, new Vector3(1, 0, 0), EnemyLayer);
         FxBase fx = Singleton<FxManager>.Get().SpawnFx(Fx.Fx_Bullet_Explosion_07, new Vector3(1, 1, 0), 7, 100, hero);
-        Touch(fx.GetComponent<DamageOnTouch>(), enemy.gameObject);
-        Touch(fx.GetComponent<DamageOnTouch>(), hero.gameObject);
+        Touch(fx.GetComponent<DamageOnTouch>(), enemy);
+        Touch(fx.GetComponent<DamageOnTouch>(), hero);
         Assert.Equal(20 - 7 * GameConstants.DamageRatio_Critical, enemy.GetComponent<Health>().CurrentHealth);
         Assert.Equal(20, hero.GetComponent<Health>().CurrentHealth);
     }
@@ -194,8 +177,8 @@ public class WeaponTests : GameTest
     {
         GlobalShotBank.Instance.PoolMaxSize = 1;
         GlobalShotManager.Instance.ActiveBullets = 2;
-        var first = Go("Bullet1", null, typeof(IPool));
-        var second = Go("Bullet2", null, typeof(IPool));
+        var first = Make("Bullet1", null, typeof(IPool));
+        var second = Make("Bullet2", null, typeof(IPool));
         ((IRePoolable)first.GetComponent<IPool>()).RePool(null);
         Assert.False(first.activeSelf);
         Assert.Same(GlobalShotBank.Instance.transform, first.transform.parent);
@@ -209,7 +192,7 @@ public class WeaponTests : GameTest
 
     static InventoryWeapon Item(Transform prefabs, string id, int magazine, int reserve, int damage)
     {
-        var weapon = Go("weapon_" + id, prefabs, typeof(WeaponAmmo), typeof(Weapon)).GetComponent<Weapon>();
+        var weapon = Make("weapon_" + id, prefabs, typeof(WeaponAmmo), typeof(Weapon)).GetComponent<Weapon>();
         return new InventoryWeapon { ItemID = id, EquippableWeapon = weapon, Ammo = magazine, MaxAmmo = reserve, Damage = damage, FireRate = 0.1f, ReloadTime = 0.5f };
     }
 
@@ -225,7 +208,7 @@ public class WeaponTests : GameTest
     public void HeroWeapon_Fires_Reloads_EmptyShotReloads_SwitchesWithRelics()
     {
         new GameObject("InputManager").AddComponent<InputManager>();
-        Transform prefabs = Go("Prefabs", null).transform;
+        Transform prefabs = Make("Prefabs").transform;
         prefabs.gameObject.SetActive(false);
         var weapons = new GameObject("WeaponInventory").AddComponent<Inventory>();
         weapons.Persistent = false;
@@ -233,7 +216,7 @@ public class WeaponTests : GameTest
         var hero = Body("Hero", Character.CharacterTypes.Player, Vector3.zero, 9);
         hero.gameObject.AddComponent<CharacterArtifact>();
         var handle = hero.gameObject.AddComponent<CharacterHandleWeapon>();
-        handle.NoAmmo = Go("NoAmmo", hero.transform);
+        handle.NoAmmo = Make("NoAmmo", hero.transform);
         handle.NoAmmo.SetActive(false);
         hero.gameObject.AddComponent<CharacterInventory>();
         EngineHost.Frame();
@@ -278,22 +261,22 @@ public class WeaponTests : GameTest
         var hero = Body("Hero", Character.CharacterTypes.Player, Vector3.zero, 9);
         var crit = Body("Crit", Character.CharacterTypes.AI, new Vector3(2, 0, 0), EnemyLayer);
         var plain = Body("Plain", Character.CharacterTypes.AI, new Vector3(0, 2, 0), EnemyLayer);
-        var bullet = Go("Bullet", null, typeof(DamageOnTouch)).GetComponent<DamageOnTouch>();
+        var bullet = Make("Bullet", null, typeof(DamageOnTouch)).GetComponent<DamageOnTouch>();
         bullet.Owner = hero.gameObject;
         bullet.DamageCaused = 4;
         bullet.CriticalRate = 100;
         bullet.ExtraKnockbackForce = 1.5f;
-        Touch(bullet, crit.gameObject);
+        Touch(bullet, crit);
         Assert.Equal(20 - 4 * GameConstants.DamageRatio_Critical, crit.GetComponent<Health>().CurrentHealth);
         Assert.Equal(new Vector3(3.5f, 0, 0), crit.transform.position);
 
         bullet.CriticalRate = 0;
-        Touch(bullet, plain.gameObject);
+        Touch(bullet, plain);
         Assert.Equal(16, plain.GetComponent<Health>().CurrentHealth);
 
         bullet.Owner = plain.gameObject;
         EngineHost.Frames(40);
-        Touch(bullet, crit.gameObject);
+        Touch(bullet, crit);
         Assert.Equal(20 - 4 * GameConstants.DamageRatio_Critical, crit.GetComponent<Health>().CurrentHealth);
     }
 }

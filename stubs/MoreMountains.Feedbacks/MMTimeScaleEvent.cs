@@ -12,26 +12,10 @@ namespace MoreMountains.Feedbacks
 
     public struct MMTimeScaleEvent
     {
-        public MMTimeScaleMethods TimeScaleMethod;
-        public float TimeScale;
-        public float Duration;
-        public bool Lerp;
-        public float LerpSpeed;
-        public bool Infinite;
-
         public static void Trigger(MMTimeScaleMethods timeScaleMethod, float timeScale, float duration, bool lerp, float lerpSpeed, bool infinite)
         {
-            MMTimeScaleEvent e = new MMTimeScaleEvent
-            {
-                TimeScaleMethod = timeScaleMethod,
-                TimeScale = timeScale,
-                Duration = duration,
-                Lerp = lerp,
-                LerpSpeed = lerpSpeed,
-                Infinite = infinite
-            };
             Time.timeScale = timeScaleMethod == MMTimeScaleMethods.Unfreeze ? 1f : timeScale;
-            MMEventManager.TriggerEvent(e);
+            MMEventManager.TriggerEvent(new MMTimeScaleEvent());
         }
     }
 }

@@ -11,20 +11,16 @@ namespace MoreMountains.InventoryEngine
     public struct MMInventoryEvent
     {
         public MMInventoryEventType InventoryEventType;
-        public object Slot;
         public string TargetInventoryName;
         public InventoryItem EventItem;
         public int Quantity;
-        public int Index;
 
         public MMInventoryEvent(MMInventoryEventType eventType, object slot, string targetInventoryName, InventoryItem eventItem, int quantity, int index)
         {
             InventoryEventType = eventType;
-            Slot = slot;
             TargetInventoryName = targetInventoryName;
             EventItem = eventItem;
             Quantity = quantity;
-            Index = index;
         }
 
         public static void Trigger(MMInventoryEventType eventType, object slot, string targetInventoryName, InventoryItem eventItem, int quantity, int index)

@@ -13,28 +13,16 @@ namespace MoreMountains.Tools
     {
         public enum InformationType { Error, Info, None, Warning }
 
-        public string Message;
-        public InformationType Type;
-        public bool MessageAfterProperty;
-
         public MMInformationAttribute(string message, InformationType type, bool messageAfterProperty)
         {
-            Message = message;
-            Type = type;
-            MessageAfterProperty = messageAfterProperty;
         }
     }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, AllowMultiple = true)]
     public class MMConditionAttribute : Attribute
     {
-        public string ConditionBoolean;
-        public bool Hidden;
-
         public MMConditionAttribute(string conditionBoolean, bool hideInInspector = false)
         {
-            ConditionBoolean = conditionBoolean;
-            Hidden = hideInInspector;
         }
     }
 }

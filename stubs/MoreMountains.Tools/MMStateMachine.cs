@@ -1,4 +1,4 @@
-// Replacement for MoreMountains.Tools.MMStateMachine: holds the current and previous state of an enum.
+// Replacement for MoreMountains.Tools.MMStateMachine: holds the current state of an enum.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -6,15 +6,10 @@ namespace MoreMountains.Tools
 {
     public class MMStateMachine<T> where T : struct
     {
-        public GameObject Target;
-        public bool TriggerEvents;
         public T CurrentState { get; protected set; }
-        public T PreviousState { get; protected set; }
 
         public MMStateMachine(GameObject target, bool triggerEvents)
         {
-            Target = target;
-            TriggerEvents = triggerEvents;
         }
 
         public virtual void ChangeState(T newState)
@@ -23,7 +18,6 @@ namespace MoreMountains.Tools
             {
                 return;
             }
-            PreviousState = CurrentState;
             CurrentState = newState;
         }
     }

@@ -1,6 +1,5 @@
-// Replacement for PathologicalGames PoolManager: the pools by name; a pool asked for by a name nobody registered is created on the spot.
+// Replacement for PathologicalGames PoolManager: the pools by name, each SpawnPool registering itself under its poolName.
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace PathologicalGames
 {
@@ -13,19 +12,9 @@ namespace PathologicalGames
     {
         private readonly Dictionary<string, SpawnPool> _pools = new Dictionary<string, SpawnPool>();
 
-        // A missing (or destroyed) pool gets a new GameObject of that name holding a SpawnPool.
         public SpawnPool this[string key]
         {
-            get
-            {
-                if (!_pools.TryGetValue(key, out SpawnPool pool) || pool == null)
-                {
-                    pool = new GameObject(key).AddComponent<SpawnPool>();
-                    pool.poolName = key;
-                    _pools[key] = pool;
-                }
-                return pool;
-            }
+            get { return _pools[key]; }
         }
 
         internal void Add(SpawnPool pool)

@@ -8,8 +8,6 @@ namespace MoreMountains.TopDownEngine
         public bool AbilityPermitted = true;
 
         protected Character _character;
-        protected Health _health;
-        protected CharacterMovement _controller;
         protected InputManager _inputManager;
         protected bool _abilityInitialized;
 
@@ -23,8 +21,6 @@ namespace MoreMountains.TopDownEngine
         protected virtual void Initialization()
         {
             _character = GetComponent<Character>();
-            _health = GetComponent<Health>();
-            _controller = GetComponent<CharacterMovement>();
             if (_character != null && _character.CharacterType == Character.CharacterTypes.Player)
             {
                 _inputManager = InputManager.Instance;

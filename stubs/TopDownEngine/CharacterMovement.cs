@@ -21,11 +21,6 @@ namespace MoreMountains.TopDownEngine
             MovementSpeed = WalkSpeed;
         }
 
-        public virtual void SetMovement(Vector2 value)
-        {
-            _currentInput = value;
-        }
-
         protected override void HandleInput()
         {
             _currentInput = _inputManager.PrimaryMovement;

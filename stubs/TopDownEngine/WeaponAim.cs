@@ -7,7 +7,6 @@ namespace MoreMountains.TopDownEngine
     {
         public float CurrentAngle { get; protected set; }
         public float CurrentAngleAbsolute { get; protected set; }
-        public Vector3 CurrentAim { get; protected set; } = Vector3.right;
 
         public virtual void SetCurrentAim(Vector3 newAim)
         {
@@ -15,7 +14,6 @@ namespace MoreMountains.TopDownEngine
             {
                 return;
             }
-            CurrentAim = newAim;
             CurrentAngleAbsolute = Mathf.Atan2(newAim.y, newAim.x) * Mathf.Rad2Deg;
             CurrentAngle = CurrentAngleAbsolute;
             if (CurrentAngle > 90f)

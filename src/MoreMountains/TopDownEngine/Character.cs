@@ -12,7 +12,6 @@ namespace MoreMountains.TopDownEngine
 
         [Header("Character")]
         public CharacterTypes CharacterType = CharacterTypes.AI;
-        public string PlayerID = "";
         public BaseData Data;
 
         [Header("Camera")]

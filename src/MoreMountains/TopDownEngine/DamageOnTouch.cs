@@ -42,22 +42,7 @@ namespace MoreMountains.TopDownEngine
             }
         }
 
-        public virtual void StopIgnoringObject(GameObject ignoredGameObject)
-        {
-            _ignoredGameObjects.Remove(ignoredGameObject);
-        }
-
-        public virtual void ClearIgnoreList()
-        {
-            _ignoredGameObjects.Clear();
-        }
-
         protected virtual void OnTriggerEnter2D(Collider2D collider)
-        {
-            Colliding(collider.gameObject);
-        }
-
-        protected virtual void OnTriggerStay2D(Collider2D collider)
         {
             Colliding(collider.gameObject);
         }

@@ -19,14 +19,6 @@ namespace MoreMountains.TopDownEngine
 
         [Header("Damage")]
         public bool Invulnerable = false;
-        public bool DestroyOnDeath = true;
-
-        public delegate void OnHitDelegate();
-        public OnHitDelegate OnHit;
-        public delegate void OnDeathDelegate();
-        public OnDeathDelegate OnDeath;
-        public delegate void OnReviveDelegate();
-        public OnReviveDelegate OnRevive;
 
         public GameObject LastInstigator { get; protected set; }
         public bool Dead { get { return _dead; } }
@@ -126,7 +118,6 @@ namespace MoreMountains.TopDownEngine
                 _invincibleUntil = Time.time + invincibilityDuration;
             }
 
-            OnHit?.Invoke();
             if (IsPlayer)
             {
                 Singleton<UINotify>.Get().SendNotification(UIEvent.PlayHurtFx, new object[0]);
@@ -154,7 +145,6 @@ namespace MoreMountains.TopDownEngine
             }
             _dead = true;
             CurrentHealth = 0;
-            OnDeath?.Invoke();
 
             if (IsPlayer)
             {
@@ -196,14 +186,7 @@ namespace MoreMountains.TopDownEngine
                 MMGameEvent.Trigger("EnemyDeath");
             }
 
-            if (DestroyOnDeath)
-            {
-                Destroy(gameObject);
-            }
-            else
-            {
-                gameObject.SetActive(false);
-            }
+            Destroy(gameObject);
         }
 
         protected static Character FindOwnerCharacter(GameObject instigator)
@@ -223,7 +206,6 @@ namespace MoreMountains.TopDownEngine
             Invulnerable = false;
             LastInstigator = null;
             CurrentHealth = MaximumHealth;
-            OnRevive?.Invoke();
             UpdateHealthBar();
         }
 

@@ -11,13 +11,7 @@ namespace MoreMountains.TopDownEngine
 
         public class IMButton
         {
-            public string ButtonID;
             public ButtonStates State { get; set; }
-
-            public IMButton(string buttonID)
-            {
-                ButtonID = buttonID;
-            }
 
             public virtual void TriggerButtonDown() { State = ButtonStates.ButtonDown; }
             public virtual void TriggerButtonPressed() { State = ButtonStates.ButtonPressed; }
@@ -42,10 +36,10 @@ namespace MoreMountains.TopDownEngine
 
         public Vector2 PrimaryMovement { get; protected set; }
 
-        public IMButton ShootButton { get; protected set; } = new IMButton("Shoot");
-        public IMButton DashButton { get; protected set; } = new IMButton("Dash");
-        public IMButton SwitchWeaponButton { get; protected set; } = new IMButton("SwitchWeapon");
-        public IMButton MeleeButton { get; protected set; } = new IMButton("Melee");
+        public IMButton ShootButton { get; protected set; } = new IMButton();
+        public IMButton DashButton { get; protected set; } = new IMButton();
+        public IMButton SwitchWeaponButton { get; protected set; } = new IMButton();
+        public IMButton MeleeButton { get; protected set; } = new IMButton();
 
         public virtual void SetMovement(Vector2 movement)
         {

@@ -14,13 +14,6 @@ namespace MoreMountains.TopDownEngine
 
         static MMCameraEvent e;
 
-        public MMCameraEvent(MMCameraEventTypes eventType, Transform targetTransform = null, Collider bounds = null)
-        {
-            EventType = eventType;
-            TargetTransform = targetTransform;
-            Bounds = bounds;
-        }
-
         public static void Trigger(MMCameraEventTypes eventType, Transform targetTransform = null, Collider bounds = null)
         {
             e.EventType = eventType;

@@ -6,9 +6,6 @@ namespace MoreMountains.TopDownEngine
 {
     public class PickableItem : MonoBehaviour
     {
-        [Header("Pickable Item")]
-        public bool DisableObjectOnPick = true;
-
         [Header("Absorb")]
         // 开启时在范围内飞向玩家，到达即拾取
         public bool AutoAbsorb = false;
@@ -98,17 +95,14 @@ namespace MoreMountains.TopDownEngine
                 _itemPicker.Pick();
             }
             PickableItemEvent.Trigger(this, picker);
-            if (DisableObjectOnPick)
+            LevelManager levelManager = FindObjectOfType<LevelManager>();
+            if (levelManager != null && levelManager.GamePool != null)
             {
-                LevelManager levelManager = FindObjectOfType<LevelManager>();
-                if (levelManager != null && levelManager.GamePool != null)
-                {
-                    levelManager.DespawnByPoolManager(transform);
-                }
-                else
-                {
-                    gameObject.SetActive(false);
-                }
+                levelManager.DespawnByPoolManager(transform);
+            }
+            else
+            {
+                gameObject.SetActive(false);
             }
         }
 

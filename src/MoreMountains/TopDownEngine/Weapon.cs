@@ -22,10 +22,7 @@ namespace MoreMountains.TopDownEngine
         public float TimeBetweenUses = 0.25f;
 
         [Header("Magazine")]
-        public bool MagazineBased = true;
         public int MagazineSize = 12;
-        public bool AutoReload = true;
-        public int AmmoConsumedPerShot = 1;
         public float ReloadTime = 1.5f;
         public int CurrentAmmoLoaded;
 
@@ -185,7 +182,7 @@ namespace MoreMountains.TopDownEngine
         /// </summary>
         protected virtual void ShootRequest()
         {
-            if (!MagazineBased || CurrentAmmoLoaded >= AmmoConsumedPerShot)
+            if (CurrentAmmoLoaded > 0)
             {
                 WeaponState.ChangeState(WeaponStates.WeaponStart);
             }
@@ -198,15 +195,6 @@ namespace MoreMountains.TopDownEngine
         protected virtual bool HasReserveAmmo
         {
             get { return WeaponAmmo == null || WeaponAmmo.EnoughAmmoToReload(); }
-        }
-
-        public virtual void InitiateReloadWeapon()
-        {
-            if (!MagazineBased || CurrentAmmoLoaded >= MagazineSize || !HasReserveAmmo)
-            {
-                return;
-            }
-            WeaponState.ChangeState(WeaponStates.WeaponReloadStart);
         }
 
         protected virtual void Update()
@@ -264,10 +252,7 @@ namespace MoreMountains.TopDownEngine
         /// </summary>
         protected virtual void WeaponUse()
         {
-            if (MagazineBased)
-            {
-                CurrentAmmoLoaded = Mathf.Max(0, CurrentAmmoLoaded - AmmoConsumedPerShot);
-            }
+            CurrentAmmoLoaded = Mathf.Max(0, CurrentAmmoLoaded - 1);
             WeaponUsedMMFeedback?.PlayFeedbacks();
             UpdateAmmoDisplay();
         }
@@ -304,7 +289,7 @@ namespace MoreMountains.TopDownEngine
         {
             Initialization();
             _triggerHeld = false;
-            if (MagazineBased && AutoReload && CurrentAmmoLoaded <= 0 && HasReserveAmmo)
+            if (CurrentAmmoLoaded <= 0 && HasReserveAmmo)
             {
                 WeaponState.ChangeState(WeaponStates.WeaponReloadStart);
             }
@@ -327,13 +312,13 @@ namespace MoreMountains.TopDownEngine
 
         public virtual void CaseWeaponReloadNeeded()
         {
-            if (AutoReload && HasReserveAmmo)
+            if (HasReserveAmmo)
             {
                 WeaponState.ChangeState(WeaponStates.WeaponReloadStart);
             }
             else
             {
-                if (!HasReserveAmmo && CharacterHandleWeapon != null)
+                if (CharacterHandleWeapon != null)
                 {
                     CharacterHandleWeapon.ShowNoAmmo();
                 }

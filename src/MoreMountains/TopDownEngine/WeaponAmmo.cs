@@ -6,9 +6,7 @@ namespace MoreMountains.TopDownEngine
     [AddComponentMenu("TopDown Engine/Weapons/Weapon Ammo")]
     public class WeaponAmmo : MonoBehaviour
     {
-        public string AmmoID;
         public int MaxAmmo = 100;
-        public bool ShouldLoadOnStart = true;
         public int CurrentAmmoAvailable;
 
         protected Weapon _weapon;
@@ -26,10 +24,7 @@ namespace MoreMountains.TopDownEngine
                 return;
             }
             _weapon = GetComponent<Weapon>();
-            if (ShouldLoadOnStart)
-            {
-                CurrentAmmoAvailable = MaxAmmo;
-            }
+            CurrentAmmoAvailable = MaxAmmo;
             _initialized = true;
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's inspector and component attributes (engine stand-in): markers; SerializeField and RequireComponent are honoured.
+// Stand-in for Unity's inspector and component attributes (engine stand-in): markers; SerializeField is honoured.
 using System;
 
 namespace UnityEngine
@@ -51,16 +51,5 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, Inherited = true)]
     public sealed class SelectionBaseAttribute : Attribute
     {
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public Type m_Type0;
-
-        public RequireComponent(Type requiredComponent)
-        {
-            m_Type0 = requiredComponent;
-        }
     }
 }

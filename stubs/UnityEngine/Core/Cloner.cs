@@ -71,7 +71,7 @@ namespace UnityEngine
             {
                 if (c._destroyed)
                     continue;
-                Component copy = clone.AddComponentRaw(c.GetType(), false);
+                Component copy = clone.AddComponentRaw(c.GetType());
                 map[c] = copy;
                 pairs.Add(new KeyValuePair<Component, Component>(c, copy));
             }

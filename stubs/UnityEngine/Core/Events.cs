@@ -28,11 +28,6 @@ namespace UnityEngine.Events
                 _listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            _listeners.Remove(call);
-        }
-
         public void Invoke()
         {
             foreach (UnityAction call in _listeners.ToArray())

@@ -76,11 +76,8 @@ namespace UnityEngine
             return c;
         }
 
-        internal Component AddComponentRaw(Type type, bool require = true)
+        internal Component AddComponentRaw(Type type)
         {
-            foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (require && req.m_Type0 != type && GetComponent(req.m_Type0) == null)
-                    AddComponent(req.m_Type0);
             if (typeof(Transform).IsAssignableFrom(type))
             {
                 if (!type.IsInstanceOfType(_transform))

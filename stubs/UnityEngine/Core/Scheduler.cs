@@ -20,7 +20,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var c = new Coroutine { _owner = owner, _root = routine };
+            var c = new Coroutine { _owner = owner };
             c._stack.Push(routine);
             _coroutines.Add(c);
             Step(c);

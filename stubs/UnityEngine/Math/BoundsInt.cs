@@ -22,13 +22,9 @@ namespace UnityEngine
             m_Size = new Vector3Int(sizeX, sizeY, sizeZ);
         }
 
-        public Vector3Int position { get { return m_Position; } set { m_Position = value; } }
         public Vector3Int size { get { return m_Size; } set { m_Size = value; } }
         public Vector3Int min { get { return m_Position; } }
         public Vector3Int max { get { return m_Position + m_Size; } }
-        public int x { get { return m_Position.x; } }
-        public int y { get { return m_Position.y; } }
-        public int z { get { return m_Position.z; } }
         public int xMin { get { return m_Position.x; } }
         public int yMin { get { return m_Position.y; } }
         public int zMin { get { return m_Position.z; } }

@@ -1,6 +1,4 @@
 // Stand-in for Unity's Random (engine stand-in): int Range excludes max, float Range includes it; InitState seeds it.
-using System;
-
 namespace UnityEngine
 {
     public static class Random
@@ -33,16 +31,6 @@ namespace UnityEngine
         public static float Range(float minInclusive, float maxInclusive)
         {
             return minInclusive + (maxInclusive - minInclusive) * value;
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                double angle = s_Random.NextDouble() * 2.0 * Math.PI;
-                double radius = Math.Sqrt(s_Random.NextDouble());
-                return new Vector2((float)(Math.Cos(angle) * radius), (float)(Math.Sin(angle) * radius));
-            }
         }
 
         public static Vector3 insideUnitSphere

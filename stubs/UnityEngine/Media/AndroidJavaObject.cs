@@ -9,12 +9,6 @@ namespace UnityEngine
 
         private readonly string _target;
 
-        public AndroidJavaObject(string className, params object[] args)
-        {
-            _target = className;
-            Calls.Add((className, "<init>", args));
-        }
-
         internal AndroidJavaObject(string target, bool isClass)
         {
             _target = target;
@@ -23,23 +17,6 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args)
         {
             Calls.Add((_target, methodName, args));
-        }
-
-        public T Call<T>(string methodName, params object[] args)
-        {
-            Calls.Add((_target, methodName, args));
-            return Result<T>(methodName);
-        }
-
-        public void CallStatic(string methodName, params object[] args)
-        {
-            Calls.Add((_target, methodName, args));
-        }
-
-        public T CallStatic<T>(string methodName, params object[] args)
-        {
-            Calls.Add((_target, methodName, args));
-            return Result<T>(methodName);
         }
 
         public T GetStatic<T>(string fieldName)

@@ -3,13 +3,9 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
-        public float depth;
-        public int cullingMask = -1;
-        public Color backgroundColor = new Color(0.192156866f, 0.3019608f, 0.4745098f, 0f);
         public int targetDisplay;
 
         public static Camera main

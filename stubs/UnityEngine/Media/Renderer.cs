@@ -1,12 +1,10 @@
-// Stand-in for Unity's Renderer (engine stand-in): holds its material and sorting values; nothing is drawn.
+// Stand-in for Unity's Renderer (engine stand-in): holds its material; nothing is drawn.
 namespace UnityEngine
 {
     public class Renderer : Component
     {
         public bool enabled = true;
         public Material sharedMaterial;
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
 
         private Material _material;
         private Renderer _materialOwner;

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public class Sprite : Object
     {
-        public Texture2D texture;
         public Rect rect;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's TileBase and Tile (engine stand-in): tile assets a Tilemap stores; a Tile holds its sprite and colour.
+// Stand-in for Unity's TileBase and Tile (engine stand-in): tile assets a Tilemap stores.
 namespace UnityEngine.Tilemaps
 {
     public abstract class TileBase : ScriptableObject
@@ -7,7 +7,5 @@ namespace UnityEngine.Tilemaps
 
     public class Tile : TileBase
     {
-        public Sprite sprite;
-        public Color color = Color.white;
     }
 }

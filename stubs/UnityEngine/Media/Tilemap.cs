@@ -5,9 +5,6 @@ namespace UnityEngine.Tilemaps
 {
     public class Tilemap : Behaviour
     {
-        public Color color = Color.white;
-        public Vector3 tileAnchor = new Vector3(0.5f, 0.5f, 0f);
-
         [SerializeField] private Vector3Int m_Origin;
         [SerializeField] private Vector3Int m_Size;
 
@@ -58,11 +55,6 @@ namespace UnityEngine.Tilemaps
         {
             TileBase tile;
             return Tiles.TryGetValue(position, out tile) ? tile : null;
-        }
-
-        public T GetTile<T>(Vector3Int position) where T : TileBase
-        {
-            return GetTile(position) as T;
         }
 
         public bool HasTile(Vector3Int position)
@@ -116,32 +108,6 @@ namespace UnityEngine.Tilemaps
             }
         }
 
-        // Shrinks origin/size to the cells that hold tiles.
-        public void CompressBounds()
-        {
-            m_Origin = Vector3Int.zero;
-            m_Size = Vector3Int.zero;
-            foreach (Vector3Int cell in Tiles.Keys)
-            {
-                Grow(cell);
-            }
-        }
-
-        public Vector3 CellToWorld(Vector3Int cellPosition)
-        {
-            return transform.TransformPoint(cellPosition);
-        }
-
-        public Vector3 GetCellCenterWorld(Vector3Int position)
-        {
-            return transform.TransformPoint((Vector3)position + tileAnchor);
-        }
-
-        public Vector3Int WorldToCell(Vector3 worldPosition)
-        {
-            return Vector3Int.FloorToInt(transform.InverseTransformPoint(worldPosition));
-        }
-
         private void Grow(Vector3Int cell)
         {
             if (m_Size.x <= 0 || m_Size.y <= 0 || m_Size.z <= 0)
@@ -180,16 +146,6 @@ namespace UnityEngine.Tilemaps
                 }
             }
             return cells;
-        }
-
-        internal Bounds WorldBoundsOfCells(Vector2 offset)
-        {
-            BoundsInt cb = cellBounds;
-            Bounds b = new Bounds(transform.TransformPoint(new Vector3(cb.xMin + offset.x, cb.yMin + offset.y, 0f)), Vector3.zero);
-            b.Encapsulate(transform.TransformPoint(new Vector3(cb.xMax + offset.x, cb.yMax + offset.y, 0f)));
-            b.Encapsulate(transform.TransformPoint(new Vector3(cb.xMin + offset.x, cb.yMax + offset.y, 0f)));
-            b.Encapsulate(transform.TransformPoint(new Vector3(cb.xMax + offset.x, cb.yMin + offset.y, 0f)));
-            return b;
         }
     }
 }

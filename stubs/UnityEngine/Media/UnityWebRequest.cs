@@ -17,11 +17,8 @@ namespace UnityEngine.Networking
         }
 
         public string url { get; set; }
-        public string method { get; set; } = "GET";
         public DownloadHandler downloadHandler { get; set; }
         public Result result { get; private set; } = Result.InProgress;
-        public string error { get; private set; }
-        public bool isDone { get; private set; }
 
         [Obsolete("UnityWebRequest.isNetworkError is deprecated. Use (UnityWebRequest.result == UnityWebRequest.Result.ConnectionError) instead.")]
         public bool isNetworkError
@@ -57,10 +54,8 @@ namespace UnityEngine.Networking
             else
             {
                 result = Result.ConnectionError;
-                error = "Cannot connect to destination host";
             }
-            isDone = true;
-            UnityWebRequestAsyncOperation operation = new UnityWebRequestAsyncOperation(this);
+            UnityWebRequestAsyncOperation operation = new UnityWebRequestAsyncOperation();
             operation.SetDone();
             return operation;
         }
@@ -81,12 +76,6 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; private set; }
-
-        internal UnityWebRequestAsyncOperation(UnityWebRequest request)
-        {
-            webRequest = request;
-        }
     }
 
     public class DownloadHandler

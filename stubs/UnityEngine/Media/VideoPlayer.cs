@@ -7,31 +7,13 @@ namespace UnityEngine.Video
 
         public event EventHandler loopPointReached;
 
-        public string url;
         public bool isLooping;
 
         public bool isPlaying { get; private set; }
-        public bool isPaused { get; private set; }
 
         public void Play()
         {
             isPlaying = true;
-            isPaused = false;
-        }
-
-        public void Pause()
-        {
-            if (isPlaying)
-            {
-                isPlaying = false;
-                isPaused = true;
-            }
-        }
-
-        public void Stop()
-        {
-            isPlaying = false;
-            isPaused = false;
         }
 
         // Stand-in only: the host's signal that the playing video reached its end.

@@ -1,5 +1,4 @@
 // Stand-in for Unity's CompositeCollider2D (engine stand-in): its paths are the outlines of the cells of the Tilemap on the same GameObject.
-using System;
 using System.Collections.Generic;
 using UnityEngine.Tilemaps;
 
@@ -7,39 +6,12 @@ namespace UnityEngine
 {
     public class CompositeCollider2D : Collider2D
     {
-        public int pathCount
-        {
-            get { return BuildPaths().Count; }
-        }
-
-        public int GetPathPointCount(int index)
-        {
-            return BuildPaths()[index].Count;
-        }
-
         public int GetPath(int index, List<Vector2> points)
         {
             List<Vector2> path = BuildPaths()[index];
             points.Clear();
             points.AddRange(path);
             return path.Count;
-        }
-
-        public int GetPath(int index, Vector2[] points)
-        {
-            List<Vector2> path = BuildPaths()[index];
-            int n = Math.Min(points.Length, path.Count);
-            path.CopyTo(0, points, 0, n);
-            return n;
-        }
-
-        public override Bounds bounds
-        {
-            get
-            {
-                Tilemap tilemap = GetComponent<Tilemap>();
-                return tilemap != null ? tilemap.WorldBoundsOfCells(offset) : base.bounds;
-            }
         }
 
         internal override bool CastRay(Vector2 origin, Vector2 direction, float maxDistance, out float distance)

@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
@@ -31,7 +30,6 @@ namespace UnityEngine
                     bestDistance = d;
                     best.collider = collider;
                     best.distance = d;
-                    best.point = origin + dir * d;
                 }
             }
             return best;

@@ -3,15 +3,6 @@ namespace UnityEngine.Tilemaps
 {
     public class TilemapCollider2D : Collider2D
     {
-        public override Bounds bounds
-        {
-            get
-            {
-                Tilemap tilemap = GetComponent<Tilemap>();
-                return tilemap != null ? tilemap.WorldBoundsOfCells(offset) : base.bounds;
-            }
-        }
-
         internal override bool CastRay(Vector2 origin, Vector2 direction, float maxDistance, out float distance)
         {
             Tilemap tilemap = GetComponent<Tilemap>();

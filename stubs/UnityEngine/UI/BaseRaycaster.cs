@@ -1,34 +1,12 @@
-// Stand-in for Unity's BaseRaycaster (engine stand-in): enabled raycasters are listed so pointer input can ask all of them.
+// Stand-in for Unity's BaseRaycaster (engine stand-in): the abstract raycaster that GraphicRaycaster and the game's raycaster override.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
     public abstract class BaseRaycaster : UIBehaviour
     {
-        internal static readonly List<BaseRaycaster> s_Raycasters = new List<BaseRaycaster>();
-
         public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
 
         public abstract Camera eventCamera { get; }
-
-        public virtual int sortOrderPriority
-        {
-            get { return int.MinValue; }
-        }
-
-        protected override void OnEnable()
-        {
-            base.OnEnable();
-            if (!s_Raycasters.Contains(this))
-            {
-                s_Raycasters.Add(this);
-            }
-        }
-
-        protected override void OnDisable()
-        {
-            s_Raycasters.Remove(this);
-            base.OnDisable();
-        }
     }
 }

@@ -1,17 +1,10 @@
-// Stand-in for Unity's CanvasGroup (engine stand-in): alpha, interactable and blocksRaycasts for the graphics and selectables below it.
+// Stand-in for Unity's CanvasGroup (engine stand-in): interactable and blocksRaycasts for the graphics and selectables below it.
 namespace UnityEngine
 {
     public sealed class CanvasGroup : Behaviour
     {
-        [SerializeField] private float m_Alpha = 1f;
         [SerializeField] private bool m_Interactable = true;
         [SerializeField] private bool m_BlocksRaycasts = true;
-
-        public float alpha
-        {
-            get { return m_Alpha; }
-            set { m_Alpha = Mathf.Clamp01(value); }
-        }
 
         public bool interactable
         {

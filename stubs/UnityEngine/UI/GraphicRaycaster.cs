@@ -28,18 +28,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public override int sortOrderPriority
-        {
-            get
-            {
-                if (canvas != null && canvas.renderMode == RenderMode.ScreenSpaceOverlay)
-                {
-                    return canvas.sortingOrder;
-                }
-                return base.sortOrderPriority;
-            }
-        }
-
         public override Camera eventCamera
         {
             get

@@ -5,6 +5,5 @@ namespace UnityEngine.EventSystems
     {
         public Vector2 position { get; set; }
         public bool dragging { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
     }
 }
