@@ -10,41 +10,11 @@ namespace UnityEngine
 
     public sealed class Canvas : Behaviour
     {
-        [SerializeField] private RenderMode m_RenderMode;
-        [SerializeField] private Camera m_Camera;
-        [SerializeField] private int m_SortingOrder;
-        [SerializeField] private int m_SortingLayerID;
-        [SerializeField] private int m_TargetDisplay;
-
-        public RenderMode renderMode
-        {
-            get { return m_RenderMode; }
-            set { m_RenderMode = value; }
-        }
-
-        public Camera worldCamera
-        {
-            get { return m_Camera; }
-            set { m_Camera = value; }
-        }
-
-        public int sortingOrder
-        {
-            get { return m_SortingOrder; }
-            set { m_SortingOrder = value; }
-        }
-
-        public int sortingLayerID
-        {
-            get { return m_SortingLayerID; }
-            set { m_SortingLayerID = value; }
-        }
-
-        public int targetDisplay
-        {
-            get { return m_TargetDisplay; }
-            set { m_TargetDisplay = value; }
-        }
+        public RenderMode renderMode { get; set; }
+        public Camera worldCamera { get; set; }
+        public int sortingOrder { get; set; }
+        public int sortingLayerID { get; set; }
+        public int targetDisplay { get; set; }
 
         private void OnEnable()
         {
