@@ -14,7 +14,7 @@ public class TilemapBattleRoom : TilemapRoom, MMEventListener<MMGameEvent>
     protected int challengeEnemyLeft;
 
     // GenerateDoors files the boss room's doors under battleRoomCount and the challenge room's under battleRoomCount + 1.
-    protected int DoorIndex
+    public int DoorIndex
     {
         get
         {

@@ -653,14 +653,12 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
         }
         // Rooms that fight get a mask, filed like their doors (boss at battleRoomCount, challenge at battleRoomCount + 1):
         // LockDoors fades it out when the fight starts.
-        int maskIndex = index < battleRoomCount ? index : room.tilemapRoomType == TilemapRoomType.TilemapRoomType_Boss ? battleRoomCount
-            : room.tilemapRoomType == TilemapRoomType.TilemapRoomType_Challenge ? battleRoomCount + 1 : -1;
-        if (maskIndex >= 0)
+        if (room is TilemapBattleRoom battleRoom)
         {
             var mask = Instantiate(RoomMask, startPointOffset + new Vector3(width / 2f, height / 2f), Quaternion.identity, RoomRoot);
             mask.transform.localScale = new Vector3(width, height, 1);
-            while (RoomMasks.Count <= maskIndex) RoomMasks.Add(null);
-            RoomMasks[maskIndex] = mask.GetComponent<FxRoomMask>();
+            while (RoomMasks.Count <= battleRoom.DoorIndex) RoomMasks.Add(null);
+            RoomMasks[battleRoom.DoorIndex] = mask.GetComponent<FxRoomMask>();
         }
         if (index < battleRoomCount)
         {
