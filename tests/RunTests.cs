@@ -147,6 +147,8 @@ public class RunTests : GameTest
         Assert.Equal(10, hero.CharacterHealth.MaximumHealth);
         Assert.Equal(10, hero.CharacterHealth.CurrentHealth);
         Assert.Equal(5, hero.CharacterHealth.CurrentArmor);
+        Assert.Equal("120", Label(Open<GameView>(), "topright/coin/coinvalue"));
+        hero.CharacterInventory.MainInventory.UseItem("coin", 20);
 
         GameManager.Instance.ArtifactRewardCounter = 2;
         Enter(hero);
@@ -156,6 +158,8 @@ public class RunTests : GameTest
         Assert.Equal(0, GameManager.Instance.ArtifactRewardCounter);
         EnterFloor();
         Assert.Equal(2, TilemapManager.Instance.CurrentLevel);
+        // The next floor keeps the coins left.
+        Assert.Equal("100", Label(Open<GameView>(), "topright/coin/coinvalue"));
     }
 
     [Fact]
@@ -335,6 +339,7 @@ public class RunTests : GameTest
         Assert.False(Directory.Exists(inventories));
         hero = EnterFloor();
         Assert.Equal(1, ES3.Load<int>(Datas.CurrentLevel));
+        Assert.Equal(120, hero.CharacterInventory.MainInventory.GetQuantity("coin"));
 
         MMGameEvent.Trigger("Save");
         GameManager.Instance.PassRoomCount = 3;

@@ -1,7 +1,8 @@
-// The game's changed InventoryEngine Inventory: slots of item copies, add/remove/use by ID, the static CoinDrop total, saved per name on "Save"/"Load".
+// The game's changed InventoryEngine Inventory: slots of item copies, add/remove/use by ID, the static CoinDrop total, saved per name on "Save"/"Load", a new run's starting coins.
 using System;
 using System.Collections.Generic;
 using MoreMountains.Tools;
+using MoreMountains.TopDownEngine;
 using UnityEngine;
 
 namespace MoreMountains.InventoryEngine
@@ -245,6 +246,13 @@ namespace MoreMountains.InventoryEngine
                     break;
                 case "Load":
                     LoadSavedInventory();
+                    // 新一局：金币所在的背包发初始金币，之后的楼层沿用存档
+                    InventoryItem coin = Resources.Load<InventoryItem>(_resourceItemPath + "data_item_coin");
+                    if (GameManager.InitCoin && coin.TargetInventoryName == name)
+                    {
+                        AddItem(coin, GameConstants.InitCoin);
+                        GameManager.InitCoin = false;
+                    }
                     break;
             }
         }
