@@ -106,16 +106,24 @@ public class ArtifactRewardView : BaseView
         {
             select[i].SetActive(false);
             // Each slot draws on its own: a 65% chance of the class 1 pool, otherwise the class 2
-            // pool.
-            List<ArtifactData> artifactDatas = Random.Range(0, 100) < 65 ? ArtifactObserver.GetClass1ArtifactDatas() : ArtifactObserver.GetClass2ArtifactDatas();
-            int id;
-            // Draws again until the id is new, so the three slots show different artifacts. The
-            // chosen pool must therefore hold an id not already shown.
-            do
+            // pool, from the ids not already shown, so the slots show different artifacts. When
+            // the chosen pool has none left the other one serves; with none left at all the slot
+            // is hidden (and so are the slots after it).
+            bool class1 = Random.Range(0, 100) < 65;
+            List<ArtifactData> artifactDatas = class1 ? ArtifactObserver.GetClass1ArtifactDatas() : ArtifactObserver.GetClass2ArtifactDatas();
+            artifactDatas.RemoveAll(data => used.Contains(int.Parse(data.ItemID) - 1));
+            if (artifactDatas.Count == 0)
             {
-                // ItemID is a 1-based string, so "7" maps to ArtifactsList index 6.
-                id = int.Parse(artifactDatas[Random.Range(0, artifactDatas.Count)].ItemID) - 1;
-            } while (used.Contains(id));
+                artifactDatas = class1 ? ArtifactObserver.GetClass2ArtifactDatas() : ArtifactObserver.GetClass1ArtifactDatas();
+                artifactDatas.RemoveAll(data => used.Contains(int.Parse(data.ItemID) - 1));
+            }
+            grid.GetChild(i).gameObject.SetActive(artifactDatas.Count > 0);
+            if (artifactDatas.Count == 0)
+            {
+                continue;
+            }
+            // ItemID is a 1-based string, so "7" maps to ArtifactsList index 6.
+            int id = int.Parse(artifactDatas[Random.Range(0, artifactDatas.Count)].ItemID) - 1;
             used.Add(id);
             artifactName[i].text = ArtifactObserver.ArtifactsList[id].data.ItemName;
             artifactIcon[i].sprite = ArtifactObserver.ArtifactsList[id].data.Icon;

@@ -184,6 +184,30 @@ public class RelicTests : GameTest
     }
 
     [Fact]
+    public void WithOneRelicLeftInEachClassTheRewardScreenOffersThoseTwoAndHidesTheThirdSlot()
+    {
+        Character hero = LoadFloor(1, 2, 3, 23, 28, 33);
+        hero.CharacterInventory.MainInventory.AddItem(Resources.Load<InventoryItem>("Data/data_item_coin"), 120);
+        BuildMap();
+        for (int i = 0; i < 2; i++)
+        {
+            LevelManager.Instance.SpawnNormalRoomReward(Vector3.zero);
+            EngineHost.Frames(100);
+        }
+        var view = UnityEngine.Object.FindObjectOfType<ArtifactRewardView>();
+        Transform grid = view.transform.Find("bottom/Grid");
+        Assert.Equal(new[] { true, true, false }, Enumerable.Range(0, 3).Select(i => grid.GetChild(i).gameObject.activeSelf));
+        var left = new[] { ArtifactObserver.GetArtifactData(9), ArtifactObserver.GetArtifactData(41) };
+        var offered = Enumerable.Range(0, 2).Select(i => left.Single(a => a.ItemName == Label(grid.GetChild(i), "name"))).ToList();
+        Assert.Equal(2, offered.Distinct().Count());
+
+        Click(grid.GetChild(1), "base1");
+        Click(view, "bottom/selectbtn");
+        Assert.Same(offered[1], ArtifactManager.Instance.Content.Last());
+        Assert.Equal(7, ArtifactManager.Instance.Content.Count);
+    }
+
+    [Fact]
     public void WithTheFreeRewardRelicOneOfferCostsNothingAndClosingGivesTenCoins()
     {
         Character hero = LoadFloor();
