@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using GameConfig;
+using MoreMountains.InventoryEngine;
 using MoreMountains.Tools;
 using MoreMountains.TopDownEngine;
 using PathologicalGames;
@@ -28,6 +29,8 @@ public class FloorTests : GameTest
         new GameObject("GameManager").AddComponent<GameManager>();
         new GameObject("InputManager").AddComponent<InputManager>();
         new GameObject("GamePool").AddComponent<SpawnPool>().poolName = "GamePool";
+        new GameObject("MainInventory").AddComponent<Inventory>();
+        new GameObject("WeaponInventory").AddComponent<Inventory>().Content = new InventoryItem[2];
         var camera = new GameObject("Main Camera") { tag = "MainCamera" };
         camera.AddComponent<Camera>();
         Make("Background", camera.transform, typeof(MeshRenderer));
@@ -37,6 +40,7 @@ public class FloorTests : GameTest
         hero.CharacterType = Character.CharacterTypes.Player;
         hero.Data = new CharacterData { Icon = new Sprite() };
         hero.gameObject.AddComponent<CharacterHandleWeapon>().InitialWeapon = Make("Gun", hero.transform, typeof(Weapon)).GetComponent<Weapon>();
+        hero.gameObject.AddComponent<CharacterInventory>().AutoEquipWeaponOnStart = Resources.Load<InventoryWeapon>("Data/data_weapon_02_01");
         var level = new GameObject("LevelManager");
         level.AddComponent<BoxCollider>();
         level.AddComponent<LevelManager>().PlayerPrefabs = new[] { hero };
@@ -69,7 +73,8 @@ public class FloorTests : GameTest
         m.Portal = Make("Portal", prefabs, typeof(Portal));
         m.ArtifactChest = Make("ArtifactChest", prefabs);
         m.CoinChest = Make("CoinChest", prefabs);
-        m.WeaponChest = Enumerable.Range(1, 5).Select(i => Make("WeaponChest" + i, prefabs, typeof(KeyOperatedWeaponChest))).ToArray();
+        m.WeaponChest = Enumerable.Range(1, 5).Select(i => Make("WeaponChest" + i, prefabs, typeof(BoxCollider2D), typeof(KeyOperatedZone), typeof(KeyOperatedWeaponChest))).ToArray();
+        foreach (GameObject chest in m.WeaponChest) chest.GetComponent<KeyOperatedZone>().RequiresKey = true;
         m.ShopProp = Make("Shop", prefabs, typeof(PropShop));
         m.DestructibleObject = new[] { Make("Barrel", prefabs) };
         m.WallDecorationObjects = Six(Make("WallDecoration", prefabs));
@@ -85,10 +90,11 @@ public class FloorTests : GameTest
     }
 
     // The first scene (UIRoot, App), then scene_game; LevelManager.Start opens the HUD.
-    TilemapManager LoadFloor(int currentLevel = 1)
+    TilemapManager LoadFloor(int currentLevel = 1, Action saves = null)
     {
         BuildFirstScene();
         Singleton<App>.Get().Start();
+        saves?.Invoke();
         ES3.Save("CurrentLevel", currentLevel);
         GameManager.NewGame = false;
         EngineHost.AddScene("scene_game", BuildGameScene);
@@ -305,5 +311,76 @@ public class FloorTests : GameTest
             tiers.Add(tier);
         }
         Assert.Equal(5, tiers.Count);
+    }
+
+    [Fact]
+    public void ATemporaryWeaponPickedUpIsFiredAfterTheSwitchWithItsOwnAmmoAndShownOnTheHudAndPause()
+    {
+        LoadFloor(1, () => ES3.Save(Datas.TemporaryWeaponActived[1], true));
+        Character hero = LevelManager.Instance.Players[0];
+        GameView hud = UnityEngine.Object.FindObjectOfType<GameView>();
+        Touch(UnityEngine.Object.FindObjectOfType<PickableWeapon>(), hero);
+        Click(hud, "bottomright/pickup");
+        EngineHost.Frame();
+        Click(hud, "bottomright/secgun");
+        EngineHost.Frame();
+
+        Weapon gun = hero.CharacterHandleWeapon.CurrentWeapon;
+        Assert.Equal("prefab_weapon_10", gun.name);
+        Assert.Equal("UI_gun_10", Part(hud, "bottomright/shoot/shootgunicon").GetComponent<Image>().sprite.name);
+        Assert.Equal("5/40", Label(hud, "bottomright/ammo/ammovalue"));
+        NovaButton shoot = Part(hud, "bottomright/shoot").GetComponent<NovaButton>();
+        shoot.onPointDown();
+        EngineHost.Frames(2);
+        shoot.onPointUp();
+        EngineHost.Frame();
+        Assert.Equal("4/40", Label(hud, "bottomright/ammo/ammovalue"));
+
+        Click(hud, "topright/pause");
+        PauseView pause = UnityEngine.Object.FindObjectOfType<PauseView>();
+        Click(pause, "base2");
+        Assert.Equal(new[] { "武器10 Lv.1", "10", "0.82秒", "5发", "40发" },
+            new[] { "weaponname", "grid/damage/value", "grid/firerate/value", "grid/ammo/value", "grid/maxammo/value" }.Select(p => Label(pause, p)));
+    }
+
+    [Fact]
+    public void AWeaponChestOpensOnlyWithAKeyAndDropsTheWeaponOfItsTierOnce()
+    {
+        TilemapManager m = LoadFloor();
+        Character hero = LevelManager.Instance.Players[0];
+        KeyOperatedWeaponChest chest = m.transform.Find("Props").GetComponentInChildren<KeyOperatedWeaponChest>();
+        Func<InventoryPickableItem[]> drops = () => UnityEngine.Object.FindObjectsOfType<InventoryPickableItem>().Where(p => p.transform.position == chest.transform.position).ToArray();
+        Touch(chest.GetComponent<KeyOperatedZone>(), hero);
+        Assert.Empty(drops());
+
+        hero.CharacterInventory.MainInventory.AddItem(Resources.Load<InventoryItem>("Data/data_item_key"), 2);
+        Touch(chest.GetComponent<KeyOperatedZone>(), hero);
+        Touch(chest.GetComponent<KeyOperatedZone>(), hero);
+        Assert.Same(chest.Weapon, Assert.Single(drops()).Item);
+        Assert.Equal("02_0" + chest.Weapon.Quality, chest.Weapon.ItemID);
+        Assert.Equal(1, hero.CharacterInventory.MainInventory.GetQuantity("key"));
+    }
+
+    [Fact]
+    public void TheChallengeRoomWeaponRewardIsTheNextLevelOfTheCurrentWeapon()
+    {
+        LoadFloor();
+        // A roll of 80 or more gives the weapon.
+        UnityEngine.Random.InitState(Enumerable.Range(0, 100).First(s => { UnityEngine.Random.InitState(s); return UnityEngine.Random.Range(0, 100) >= 80; }));
+        LevelManager.Instance.SpawnChallengeRoomReward(Vector3.zero);
+        InventoryPickableItem drop = UnityEngine.Object.FindObjectOfType<InventoryPickableItem>();
+        Assert.Equal("data_weapon_02_02", drop.Item.name);
+
+        // Picked up, it keeps its own magazine beside level 1 of the same gun.
+        Character hero = LevelManager.Instance.Players[0];
+        EngineHost.Frame();
+        Touch(drop.GetComponent<PickableWeapon>(), hero);
+        MMGameEvent.Trigger("PickUp");
+        hero.CharacterInventory.SwitchWeapon();
+        hero.CharacterHandleWeapon.CurrentWeapon.CurrentAmmoLoaded = 3;
+        hero.CharacterInventory.SwitchWeapon();
+        Assert.Equal(12, hero.CharacterHandleWeapon.CurrentWeapon.CurrentAmmoLoaded);
+        hero.CharacterInventory.SwitchWeapon();
+        Assert.Equal((3, 14), (hero.CharacterHandleWeapon.CurrentWeapon.CurrentAmmoLoaded, hero.CharacterHandleWeapon.CurrentWeapon.MagazineSize));
     }
 }

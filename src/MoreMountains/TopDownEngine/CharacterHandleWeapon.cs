@@ -15,7 +15,8 @@ namespace MoreMountains.TopDownEngine
 
         public Weapon CurrentWeapon { get; protected set; }
 
-        protected Dictionary<Weapon, Weapon> _instances = new Dictionary<Weapon, Weapon>();
+        // 每把武器（预制体+武器编号）一个实例，同一预制体的不同等级各自保留弹药
+        protected Dictionary<(Weapon, string), Weapon> _instances = new Dictionary<(Weapon, string), Weapon>();
 
         protected override void Initialization()
         {
@@ -41,7 +42,7 @@ namespace MoreMountains.TopDownEngine
             }
             if (CurrentWeapon != null)
             {
-                if (newWeapon != null && GetInstance(newWeapon) == CurrentWeapon)
+                if (newWeapon != null && GetInstance(newWeapon, weaponID) == CurrentWeapon)
                 {
                     return;
                 }
@@ -54,7 +55,7 @@ namespace MoreMountains.TopDownEngine
                 return;
             }
 
-            Weapon instance = GetInstance(newWeapon);
+            Weapon instance = GetInstance(newWeapon, weaponID);
             if (instance == null)
             {
                 if (IsOnCharacter(newWeapon))
@@ -67,7 +68,7 @@ namespace MoreMountains.TopDownEngine
                     instance.name = newWeapon.name;
                     instance.transform.SetParent(WeaponAttachment);
                 }
-                _instances[newWeapon] = instance;
+                _instances[(newWeapon, weaponID)] = instance;
             }
             instance.gameObject.SetActive(true);
             CurrentWeapon = instance;
@@ -77,14 +78,14 @@ namespace MoreMountains.TopDownEngine
             instance.UpdateAmmoDisplay();
         }
 
-        public virtual Weapon GetInstance(Weapon weapon)
+        public virtual Weapon GetInstance(Weapon weapon, string weaponID = "")
         {
             if (weapon == null)
             {
                 return null;
             }
             Weapon instance;
-            if (_instances.TryGetValue(weapon, out instance) && instance != null)
+            if (_instances.TryGetValue((weapon, weaponID), out instance) && instance != null)
             {
                 return instance;
             }

@@ -163,7 +163,7 @@ namespace MoreMountains.TopDownEngine
                 Singleton<UINotify>.Get().SendNotification(UIEvent.UpdateSecondWeapon, new object[] { false, null, 0, 0 });
                 return;
             }
-            Weapon instance = _handleWeapon != null ? _handleWeapon.GetInstance(other.EquippableWeapon) : null;
+            Weapon instance = _handleWeapon != null ? _handleWeapon.GetInstance(other.EquippableWeapon, other.ItemID) : null;
             int current = other.Ammo + other.MaxAmmo;
             int max = current;
             if (instance != null)
