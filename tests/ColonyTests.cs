@@ -125,9 +125,9 @@ public class ColonyTests : GameTest
     }
 
     [Fact]
-    public void ColonyScreenShowsCoinsDashAndTutorial()
+    public void ColonyScreenShowsCoinsAndDash()
     {
-        StartColony(1, 1234, () => ES3.Save(Datas.GuideIndex, 9));
+        StartColony(1, 1234);
         ColonyView view = Open<ColonyView>();
         UINotify notify = Singleton<UINotify>.Get();
 
@@ -145,22 +145,31 @@ public class ColonyTests : GameTest
         notify.SendNotification(UIEvent.UpdateDashMask, 1f);
         Assert.True(dodge.interactable);
         Assert.True(Shown(view, "bottomright/dodge/dodgeicon_enable"));
+    }
 
+    [Fact]
+    public void GuideZoneThenCameraMoveToThePortalAndBackToTheHero()
+    {
+        StartColony(1, 0, () => ES3.Save(Datas.GuideIndex, 9));
+        ColonyView view = Open<ColonyView>();
         Func<string, bool> shown = page => Shown(view, "guide/" + page);
-        notify.SendNotification(UIEvent.OnGuideTriggerEnter);
-        Assert.True(shown("1"));
-        Assert.True(InputManager.InputBlock);
+        Touch(Make("GuideZone", 2, 5).AddComponent<GuideTrigger>(), Hero);
+        Assert.True(shown("1") && InputManager.InputBlock);
         Click(view, "guide/1/btnnext");
         Assert.True(shown("2") && !shown("1"));
         Click(view, "guide/2/btnnext");
         Assert.True(shown("3") && !shown("2"));
         Assert.False(cameraController.FollowsTarget);
-        notify.SendNotification(UIEvent.OnGuideTriggerEnter);
+        EngineHost.Frames(30);
+        Assert.True(shown("3") && cameraController.transform.position.y < 13);
+        EngineHost.Frames(31);
+        Assert.Equal(new Vector3(2, 13, 0), cameraController.transform.position);
         Assert.True(shown("4") && !shown("3"));
         Click(view, "guide/4/btnnext");
-        Assert.False(shown("4"));
-        Assert.False(InputManager.InputBlock);
+        Assert.False(shown("4") || InputManager.InputBlock);
         Assert.True(cameraController.FollowsTarget);
+        EngineHost.Frame();
+        Assert.Equal(Hero.transform.position, cameraController.transform.position);
         Assert.Equal(12, ES3.Load<int>(Datas.GuideIndex));
     }
 

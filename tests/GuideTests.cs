@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Issue 13: the tutorial level (GuideManager) and the guide screen's steps.
+// Issues 13 and 18: the tutorial level (GuideManager), the guide screen's steps and its trigger zones.
 public class GuideTests : GameTest
 {
     Transform[] coinPrefabs = new Transform[4];
@@ -20,6 +20,7 @@ public class GuideTests : GameTest
     {
         BuildFirstScene();
         Singleton<App>.Get().Start();
+        ES3.Save(Datas.CG, true);
         ES3.Save(Datas.GuideIndex, guideIndex);
         InputManager.InputBlock = false;
         EngineHost.AddScene("scene_guide", BuildGuide);
@@ -37,6 +38,7 @@ public class GuideTests : GameTest
         hero.transform.SetParent(prefabs.transform);
         Character character = hero.AddComponent<Character>();
         character.CharacterType = Character.CharacterTypes.Player;
+        hero.AddComponent<BoxCollider2D>();
         hero.AddComponent<CharacterArtifact>();
         hero.AddComponent<CharacterDash2D>();
         GameObject gun = new GameObject("Gun");
@@ -67,8 +69,23 @@ public class GuideTests : GameTest
 
     static Character Hero => GuideManager.Instance.Player;
 
-    // What a trigger zone of the level sends when the hero walks in.
-    static void Trigger() => Singleton<UINotify>.Get().SendNotification(UIEvent.OnGuideTriggerEnter);
+    // The hero walks into the level's next trigger zone, as physics reports it.
+    static GuideTrigger Trigger()
+    {
+        GuideTrigger zone = new GameObject("GuideZone").AddComponent<GuideTrigger>();
+        Touch(zone, Hero);
+        return zone;
+    }
+
+    // Frames through the loading scene until it has brought in the next one.
+    static string Loaded()
+    {
+        EngineHost.Frame();
+        Assert.Equal("scene_loading", SceneManager.GetActiveScene().name);
+        for (int i = 0; i < 100 && SceneManager.GetActiveScene().name == "scene_loading"; i++)
+            EngineHost.Frame(0.1f);
+        return SceneManager.GetActiveScene().name;
+    }
 
     static int Banner(string member) => AndroidJavaObject.Calls.Count(c => c.Member == member);
 
@@ -95,14 +112,12 @@ public class GuideTests : GameTest
     }
 
     [Fact]
-    public void StepsOpenPanelsRevealControlsFireAndReleaseInput()
+    public void GuideLevelRunsThroughItsZonesAndButtonsThenSavesStep9AndGoesToTheColony()
     {
         GuideView view = StartGuide();
         UINotify notify = Singleton<UINotify>.Get();
         Assert.True(Shown(view, "1") && !Shown(view, "joypad"));
 
-        Trigger();
-        Assert.True(InputManager.InputBlock);
         Click(view, "1/btnnext");
         Assert.True(!Shown(view, "1") && Shown(view, "2") && Shown(view, "joypad"));
         Assert.False(Part(view, "joypad").GetComponent<VariableJoystick>().enabled);
@@ -110,16 +125,17 @@ public class GuideTests : GameTest
         Assert.False(Shown(view, "2"));
         Assert.True(Part(view, "joypad").GetComponent<VariableJoystick>().enabled);
 
-        Trigger();
+        GuideTrigger zone = Trigger();
         Assert.True(Shown(view, "3") && InputManager.InputBlock);
         Click(view, "3/btnnext");
+        Assert.False(Shown(view, "3") || InputManager.InputBlock);
+        Touch(zone, Hero);
         Assert.False(Shown(view, "3") || InputManager.InputBlock);
 
         // Dash step: panel 4, then 5; its Next reveals the dash button and the hero dashes once.
         Trigger();
         Click(view, "4/btnnext");
         Assert.True(!Shown(view, "4") && Shown(view, "5") && !Shown(view, "dodge"));
-        Trigger();
         Assert.True(InputManager.InputBlock);
         Click(view, "5/btnnext");
         Assert.True(Shown(view, "dodge") && !InputManager.InputBlock);
@@ -166,6 +182,12 @@ public class GuideTests : GameTest
         Assert.True(!Shown(view, "8") && Shown(view, "9"));
         Click(view, "9/btnnext");
         Assert.False(Shown(view, "9") || InputManager.InputBlock);
+
+        // The end: step 9 is saved and the loading screen brings in the colony, as the next launch's logo start does.
+        Assert.Equal(9, ES3.Load<int>(Datas.GuideIndex));
+        Assert.Equal("scene_colony", Loaded());
+        Click(Singleton<UIManager>.Get().CreateView(UI_Type_Enum.E_Logo), "start/startbtn");
+        Assert.Equal("scene_colony", Loaded());
     }
 
     [Fact]

@@ -13,6 +13,12 @@ namespace DG.Tweening
             return tween;
         }
 
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
+        {
+            Vector3 startValue = target.position;
+            return Play(new Tweener(target, duration, t => target.position = Vector3.LerpUnclamped(startValue, endValue, t)));
+        }
+
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
             Vector3 startValue = target.localPosition;

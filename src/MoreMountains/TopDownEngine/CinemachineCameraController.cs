@@ -1,4 +1,5 @@
-// The game's version of TopDownEngine's CinemachineCameraController: follows the target Transform inside the confiner bounds and holds the bloom switch.
+// The game's version of TopDownEngine's CinemachineCameraController: follows the target Transform inside the confiner bounds, moves to the colony's portal for the guide and holds the bloom switch.
+using DG.Tweening;
 using MoreMountains.Tools;
 using UnityEngine;
 
@@ -59,6 +60,9 @@ namespace MoreMountains.TopDownEngine
                     break;
                 case MMCameraEventTypes.CameraMove:
                     FollowsTarget = false;
+                    // 引导：镜头移到引导箭头所指的传送门（保持自身 z），到达后通知引导界面
+                    Vector3 portal = ColonyManager.Instance.Portal.position;
+                    transform.DOMove(new Vector3(portal.x, portal.y, transform.position.z), 1f).onComplete = () => Singleton<UINotify>.Get().SendNotification(UIEvent.OnGuideTriggerEnter);
                     break;
                 case MMCameraEventTypes.StartDying:
                     Dying = true;
