@@ -99,6 +99,8 @@ public class ArtifactRewardView : BaseView
         InputManager.Instance.SetMovement(Vector2.zero);
         LevelManager.Instance.Players[0].CharacterHandleWeapon.CurrentWeapon.CaseWeaponStop();
         List<int> used = new List<int>();
+        // ItemID is a 1-based string, so "7" maps to ArtifactsList index 6.
+        System.Predicate<ArtifactData> shown = data => used.Contains(int.Parse(data.ItemID) - 1);
 
         // A free slot is only picked when the player's FreeArtifactReward flag is set.
         freeIndex = LevelManager.Instance.Players[0].CharacterArtifact.FreeArtifactReward ? Random.Range(0, grid.childCount) : -1;
@@ -111,11 +113,11 @@ public class ArtifactRewardView : BaseView
             // is hidden (and so are the slots after it).
             bool class1 = Random.Range(0, 100) < 65;
             List<ArtifactData> artifactDatas = class1 ? ArtifactObserver.GetClass1ArtifactDatas() : ArtifactObserver.GetClass2ArtifactDatas();
-            artifactDatas.RemoveAll(data => used.Contains(int.Parse(data.ItemID) - 1));
+            artifactDatas.RemoveAll(shown);
             if (artifactDatas.Count == 0)
             {
                 artifactDatas = class1 ? ArtifactObserver.GetClass2ArtifactDatas() : ArtifactObserver.GetClass1ArtifactDatas();
-                artifactDatas.RemoveAll(data => used.Contains(int.Parse(data.ItemID) - 1));
+                artifactDatas.RemoveAll(shown);
             }
             grid.GetChild(i).gameObject.SetActive(artifactDatas.Count > 0);
             if (artifactDatas.Count == 0)
