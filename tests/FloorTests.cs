@@ -39,8 +39,9 @@ public class FloorTests : GameTest
         var hero = Make("Hero", prefabs, typeof(BoxCollider2D), typeof(Character)).GetComponent<Character>();
         hero.CharacterType = Character.CharacterTypes.Player;
         hero.Data = new CharacterData { Icon = new Sprite() };
-        hero.gameObject.AddComponent<CharacterHandleWeapon>().InitialWeapon = Make("Gun", hero.transform, typeof(Weapon)).GetComponent<Weapon>();
+        // The inventory starts before the weapon handler, which then has no attachment set yet.
         hero.gameObject.AddComponent<CharacterInventory>().AutoEquipWeaponOnStart = Resources.Load<InventoryWeapon>("Data/data_weapon_02_01");
+        hero.gameObject.AddComponent<CharacterHandleWeapon>().InitialWeapon = Make("Gun", hero.transform, typeof(Weapon)).GetComponent<Weapon>();
         var level = new GameObject("LevelManager");
         level.AddComponent<BoxCollider>();
         level.AddComponent<LevelManager>().PlayerPrefabs = new[] { hero };

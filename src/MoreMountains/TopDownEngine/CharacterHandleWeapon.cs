@@ -40,6 +40,10 @@ namespace MoreMountains.TopDownEngine
             {
                 _character = GetComponent<Character>();
             }
+            if (WeaponAttachment == null)
+            {
+                WeaponAttachment = transform;
+            }
             if (CurrentWeapon != null)
             {
                 if (newWeapon != null && GetInstance(newWeapon, weaponID) == CurrentWeapon)
