@@ -295,8 +295,9 @@ public class GuideView : BaseView
           case 8:
               transform.GetChild(9).gameObject.SetActive(false);
               InputManager.InputBlock = false;
-              // 引导关卡结束：保存步骤 9（基地引导从这里开始），经加载界面进入基地
+              // 引导关卡结束：保存步骤 9（基地引导从这里开始），关闭引导界面，经加载界面进入基地
               ES3.Save("GuideIndex", 9);
+              Destroy(false);
               Singleton<LoadingManager>.Get().LoadLoadingScene("scene_colony");
               break;
         }

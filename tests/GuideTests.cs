@@ -183,9 +183,10 @@ public class GuideTests : GameTest
         Click(view, "9/btnnext");
         Assert.False(Shown(view, "9") || InputManager.InputBlock);
 
-        // The end: step 9 is saved and the loading screen brings in the colony, as the next launch's logo start does.
+        // The end: step 9 is saved and the loading screen brings in the colony with the guide screen closed, as the next launch's logo start does.
         Assert.Equal(9, ES3.Load<int>(Datas.GuideIndex));
         Assert.Equal("scene_colony", Loaded());
+        Assert.Null(Singleton<UIManager>.Get().CanvasRoot.Find("prefab_ui_guidepanel"));
         Click(Singleton<UIManager>.Get().CreateView(UI_Type_Enum.E_Logo), "start/startbtn");
         Assert.Equal("scene_colony", Loaded());
     }
