@@ -21,10 +21,6 @@ namespace MoreMountains.TopDownEngine
         protected override void Initialization()
         {
             base.Initialization();
-            if (WeaponAttachment == null)
-            {
-                WeaponAttachment = transform;
-            }
             if (CurrentWeapon == null && InitialWeapon != null)
             {
                 ChangeWeapon(InitialWeapon);
