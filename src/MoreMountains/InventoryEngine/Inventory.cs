@@ -247,11 +247,14 @@ namespace MoreMountains.InventoryEngine
                 case "Load":
                     LoadSavedInventory();
                     // 新一局：金币所在的背包发初始金币，之后的楼层沿用存档
-                    InventoryItem coin = Resources.Load<InventoryItem>(_resourceItemPath + "data_item_coin");
-                    if (GameManager.InitCoin && coin.TargetInventoryName == name)
+                    if (GameManager.InitCoin)
                     {
-                        AddItem(coin, GameConstants.InitCoin);
-                        GameManager.InitCoin = false;
+                        InventoryItem coin = Resources.Load<InventoryItem>(_resourceItemPath + "data_item_coin");
+                        if (coin.TargetInventoryName == name)
+                        {
+                            AddItem(coin, GameConstants.InitCoin);
+                            GameManager.InitCoin = false;
+                        }
                     }
                     break;
             }
