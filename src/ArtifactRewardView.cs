@@ -124,7 +124,6 @@ public class ArtifactRewardView : BaseView
             {
                 continue;
             }
-            // ItemID is a 1-based string, so "7" maps to ArtifactsList index 6.
             int id = int.Parse(artifactDatas[Random.Range(0, artifactDatas.Count)].ItemID) - 1;
             used.Add(id);
             artifactName[i].text = ArtifactObserver.ArtifactsList[id].data.ItemName;
