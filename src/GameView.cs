@@ -27,6 +27,7 @@ public class GameView : BaseView
     private float hpRate;
     private float sliderSmoothTime = 0.2f;
     private float refHpRate;
+    private float refProgress;
 
     private CanvasGroup coinGroup;
     private Text coin;
@@ -303,13 +304,12 @@ public class GameView : BaseView
 
         if (curMaxHp != maxHp)
         {
-            var diff = Mathf.Abs(maxHp - curMaxHp);
+            // One heart per two points, rounded up, as in the first build: 6 to 7 adds a heart.
+            var diff = Mathf.Abs(Mathf.CeilToInt(maxHp / 2.0f) - hpViews.Count);
             // 增加最大hp行
             if (curMaxHp < maxHp)
             {
-                // Integer division: a max-hp change of 1 adds or removes no heart, and a change of
-                // 4 changes two.
-                for (var i = 0; i < diff / 2; i++)
+                for (var i = 0; i < diff; i++)
                 {
                     var view = Singleton<UIManager>.Get().CreateView(UI_Type_Enum.E_Hp).GetComponent<HpView>();
                     view.transform.SetParent(hpRoot, false);
@@ -323,7 +323,7 @@ public class GameView : BaseView
             // 减少最大hp行
             else
             {
-                for (var i = 0; i < diff / 2; i++)
+                for (var i = 0; i < diff; i++)
                 {
                     // Hearts are removed from the end of the list, matching the order they were
                     // added.
@@ -632,7 +632,7 @@ public class GameView : BaseView
         }
         if (progress.value != targetProgress && progressSliding)
         {
-            progress.value = Mathf.SmoothDamp(progress.value, targetProgress, ref refHpRate, sliderSmoothTime);
+            progress.value = Mathf.SmoothDamp(progress.value, targetProgress, ref refProgress, sliderSmoothTime);
         }
     }
 

@@ -99,6 +99,8 @@ public class HudTests : GameTest
         Assert.Equal("11 10 00 00 A A", Row());
         health.Damage(1, null, 0f, 0f);
         Assert.Equal("11 10 00 00 A", Row());
+        health.AddMaximumHealth(1);
+        Assert.Equal("11 10 00 00 01 A", Row());
     }
 
     [Fact]
