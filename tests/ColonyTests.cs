@@ -74,7 +74,9 @@ public class ColonyTests : GameTest
         npcs[1].gameObject.AddComponent<NpcTitle>();
 
         cameraController = new GameObject("Camera").AddComponent<CinemachineCameraController>();
-        ColonyManager manager = new GameObject("ColonyManager").AddComponent<ColonyManager>();
+        GameObject managerObject = new GameObject("ColonyManager");
+        managerObject.AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
+        ColonyManager manager = managerObject.AddComponent<ColonyManager>();
         manager.PlayerPrefabs = heroPrefabs;
         manager.CharacterRoot = roots;
         manager.InitialSpawnPoint = Make("SpawnPoint", 2, 3).AddComponent<CheckPoint>();
@@ -111,6 +113,7 @@ public class ColonyTests : GameTest
         Assert.Equal("prefab_hero_2", Assert.Single(colony.Players).name);
         Assert.Equal(new Vector3(2, 3, 0), Hero.transform.position);
         Assert.Same(Hero.transform, cameraController.TargetTransform);
+        Assert.Same(colony.GetComponent<BoxCollider>(), cameraController.Confiner);
 
         Assert.False(roots[1].gameObject.activeSelf);
         Assert.True(roots[0].gameObject.activeSelf);

@@ -60,7 +60,7 @@ public class GuideTests : GameTest
         enemy = foe.AddComponent<Health>();
 
         GameObject manager = new GameObject("GuideManager");
-        manager.AddComponent<BoxCollider>();
+        manager.AddComponent<BoxCollider>().size = new Vector3(40, 40, 1);
         GuideManager guide = manager.AddComponent<GuideManager>();
         guide.PlayerPrefab = character;
         guide.InitialSpawnPoint = spawnPoint;
@@ -100,6 +100,7 @@ public class GuideTests : GameTest
         Assert.Equal(new Vector3(4, -2, 0), Hero.transform.position);
         Assert.Same(Hero.transform, cameraController.TargetTransform);
         Assert.True(cameraController.FollowsTarget);
+        Assert.Same(GuideManager.Instance.GetComponent<BoxCollider>(), cameraController.Confiner);
         EngineHost.Frame();
         Assert.Equal(new Vector3(4, -2, 0), cameraController.transform.position);
 

@@ -40,6 +40,7 @@ namespace MoreMountains.TopDownEngine
 		{
 			base.Awake ();
 			_collider = GetComponent<BoxCollider>();
+			BoundsCollider = _collider;
 		}
 
 		protected virtual void Start()

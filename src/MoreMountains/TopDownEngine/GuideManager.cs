@@ -44,6 +44,7 @@ namespace MoreMountains.TopDownEngine
             base.Awake();
             // LevelBounds reads this, so the object needs a BoxCollider.
             _collider = GetComponent<BoxCollider>();
+            BoundsCollider = _collider;
         }
 
         /// <summary>
