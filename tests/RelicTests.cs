@@ -94,6 +94,9 @@ public class RelicTests : GameTest
         Assert.Equal(20, hero.CharacterInventory.MainInventory.GetQuantity("coin"));
         Assert.Equal(new[] { "23", "1", "73", "3", "9" }, ArtifactManager.Instance.Content.Select(a => a.ItemID));
         Assert.Equal(ArtifactObserver.GetArtifactData(9).ShortDescription, Label(UnityEngine.Object.FindObjectOfType<GameView>(), "newartifacttips/info"));
+        // A second speed bonus adds to the first: 6 x (1 + 0.1 + 0.1).
+        Grant(3);
+        Assert.Equal(7.2f, hero.GetComponent<CharacterMovement>().MovementSpeed, 3);
     }
 
     [Fact]

@@ -198,12 +198,13 @@ namespace MoreMountains.TopDownEngine
             CharacterArtifact.ReloadTime += ReloadTime;
 
             // Skipped when zero, so WalkSpeed is only rescaled by relics that carry a speed bonus.
-            // The factor uses the running total in CharacterArtifact, not just this relic's value.
+            // The factor trades the old running total for the new one, so WalkSpeed stays the base
+            // speed times (1 + total) however many relics add to it.
             // ResetSpeed makes the current speed pick up the new WalkSpeed.
             if (MovementSpeed != 0)
             {
                 CharacterArtifact.MovementSpeed += MovementSpeed;
-                CharacterMovement.WalkSpeed *= (1 + CharacterArtifact.MovementSpeed);
+                CharacterMovement.WalkSpeed *= (1 + CharacterArtifact.MovementSpeed) / (1 + CharacterArtifact.MovementSpeed - MovementSpeed);
                 CharacterMovement.ResetSpeed();  
             }
 
