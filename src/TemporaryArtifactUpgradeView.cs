@@ -95,9 +95,9 @@ public class TemporaryArtifactUpgradeView : BaseView
         // Still set at the cap but hidden by the line above, so the out-of-range Lv.7 text is
         // never shown.
         artifact71next.text = "球状闪电 Lv."+(artifact71Lv+1);
-        // The info text uses the current level as the count, so it reads as the count this upgrade
-        // brings the power up to.
-        artifact71info.text = string.Format("增加至{0}颗电球",artifact71Lv);
+        // The level is the count, so the info text shows the count this upgrade brings the power
+        // up to: one past the current level.
+        artifact71info.text = string.Format("增加至{0}颗电球",artifact71Lv+1);
 
         artifact71btn.gameObject.SetActive(artifact71Lv!=6);
         artifact71price.text = artifact71UpgradePrice.ToString();
@@ -109,7 +109,7 @@ public class TemporaryArtifactUpgradeView : BaseView
         artifact72mark.SetActive(artifact72Lv!=4);
         artifact72next.gameObject.SetActive(artifact72Lv!=4);
         artifact72next.text = "环绕盾牌 Lv."+(artifact72Lv+1);
-        artifact72info.text = string.Format("增加至{0}面护盾",artifact72Lv);
+        artifact72info.text = string.Format("增加至{0}面护盾",artifact72Lv+1);
 
         artifact72btn.gameObject.SetActive(artifact72Lv!=4);
         artifact72price.text = artifact72UpgradePrice.ToString();
@@ -147,7 +147,7 @@ public class TemporaryArtifactUpgradeView : BaseView
             artifact71mark.SetActive(artifact71Lv!=6);
             artifact71next.gameObject.SetActive(artifact71Lv!=6);
             artifact71next.text = "球状闪电 Lv."+(artifact71Lv+1);
-            artifact71info.text = string.Format("增加至{0}颗电球",artifact71Lv);
+            artifact71info.text = string.Format("增加至{0}颗电球",artifact71Lv+1);
             artifact71btn.gameObject.SetActive(artifact71Lv!=6);
             artifact71price.text = artifact71UpgradePrice.ToString();
             artifact71price.color = spaceEssence >= artifact71UpgradePrice ? UIConstants.Color_UI_SpaceEssence_Enough : UIConstants.Color_UI_SpaceEssence_NotEnough;
@@ -181,7 +181,7 @@ public class TemporaryArtifactUpgradeView : BaseView
             artifact72mark.SetActive(artifact72Lv!=4);
             artifact72next.gameObject.SetActive(artifact72Lv!=4);
             artifact72next.text = "环绕盾牌 Lv."+(artifact72Lv+1);
-            artifact72info.text = string.Format("增加至{0}面护盾",artifact72Lv);
+            artifact72info.text = string.Format("增加至{0}面护盾",artifact72Lv+1);
             artifact72btn.gameObject.SetActive(artifact72Lv!=4);
             artifact72price.text = artifact72UpgradePrice.ToString();
             artifact72price.color = spaceEssence >= artifact72UpgradePrice ? UIConstants.Color_UI_SpaceEssence_Enough : UIConstants.Color_UI_SpaceEssence_NotEnough;

@@ -165,6 +165,8 @@ public class UpgradeTests : GameTest
         Assert.Equal(1, ES3.Load<int>(Datas.TemporaryArtifact72Lv));
         Assert.Equal("1200", Label(view, "bottom/artifact71/upgradebtn/value"));
         Assert.Equal("球状闪电 Lv.2", Label(view, "bottom/artifact71/grid/current"));
+        Assert.Equal("增加至3颗电球", Label(view, "bottom/artifact71/grid/info"));
+        Assert.Equal("增加至2面护盾", Label(view, "bottom/artifact72/grid/info"));
         ES3.Save(Datas.SpaceEssence, 99999);
         ES3.Save(Datas.TemporaryArtifact72Lv, 4);
         view.Destroy();
