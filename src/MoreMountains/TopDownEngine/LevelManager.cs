@@ -224,8 +224,8 @@ namespace MoreMountains.TopDownEngine
 	    /// </summary>
 	    protected virtual void SpawnSingleCharacter()
 	    {
-		    // we spawn a character at the first checkpoint
-		    InitialSpawnPoint.SpawnPlayer(Players[0]);
+		    // we spawn a character at the first checkpoint; without one it stays at the origin
+		    if (InitialSpawnPoint != null) { InitialSpawnPoint.SpawnPlayer(Players[0]); }
 		    
 			// Each carried weapon's flag is cleared once read, so it appears on this spawn only.
 			// Slot 0 at level 3 loads "Data/data_weapon_08_03", since "00" pads to two digits.
@@ -551,7 +551,7 @@ namespace MoreMountains.TopDownEngine
 			}
 	                    
             // we trigger a fade out event
-            MMFadeInEvent.Trigger(OutroFadeDuration, MMTween.MMTweenCurve.LinearTween,0);
+            MMFadeInEvent.Trigger(OutroFadeDuration, FadeCurve, FaderID);
 
             // WaitForSeconds runs on scaled time and would never finish while timeScale is 0, so
             // the wait is skipped when paused.
