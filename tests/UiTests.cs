@@ -283,6 +283,14 @@ public class UiTests : GameTest
         front.transform.position = Vector3.zero;
         raycaster.Raycast(pointer, hits);
         Assert.Empty(hits);
+
+        // An overlay canvas has no event camera; its position is in screen pixels.
+        canvas.renderMode = RenderMode.ScreenSpaceOverlay;
+        raycaster.TargetCamera = null;
+        canvasObject.transform.position = new Vector3(960, 540, 0);
+        back.transform.position = front.transform.position = canvasObject.transform.position;
+        raycaster.Raycast(pointer, hits);
+        Assert.Equal(new[] { front.gameObject }, hits.ConvertAll(h => h.gameObject));
     }
 
     static Graphic AddGraphic<T>(GameObject canvas, string name, bool raycastTarget) where T : Graphic

@@ -62,7 +62,8 @@ namespace UnityEngine.UI
 		void CheckOutScreenMethod(Vector3 curPos)
 		{
 			bool isOutScreen = false;
-			Vector3 viewPort = eventCamera.WorldToViewportPoint(curPos);
+			// An overlay canvas has no event camera; its position is already in screen pixels.
+			Vector3 viewPort = eventCamera == null ? new Vector3(curPos.x / Screen.width, curPos.y / Screen.height) : eventCamera.WorldToViewportPoint(curPos);
 			//判断如果点位超出屏幕了，就别射线了。反正也不需要。
 			if (viewPort.x < 0 || viewPort.y < 0 || viewPort.x > 1 || viewPort.y > 1)
 			{
