@@ -304,6 +304,12 @@ public class BattleTests : GameTest
         EngineHost.Frame();
         Assert.Equal("08_01", hero.CharacterInventory.WeaponInventory.Content[1].ItemID);
         Assert.True((bool)probe.Last(UIEvent.UpdateSecondWeapon)[0]);
+
+        // With no weapon in hand, ammo stays on the ground.
+        hero.CharacterHandleWeapon.ChangeWeapon(null);
+        var ammo = Drop<Ammo>(level.AmmoPrefab[1]);
+        Touch(ammo);
+        Assert.True(ammo.gameObject.activeSelf);
     }
 
     [Fact]

@@ -40,9 +40,8 @@ namespace MoreMountains.TopDownEngine
         /// <returns><c>true</c> if pickable; otherwise, <c>false</c>.</returns>
         protected override bool CheckIfPickable()
         {
-            // Only the handler is checked here, but Pick also needs a current weapon with
-            // WeaponAmmo.
-            if (characterHandleWeapon == null)
+            // Pick refills the current weapon, so it needs one with WeaponAmmo.
+            if (characterHandleWeapon == null || characterHandleWeapon.CurrentWeapon == null || characterHandleWeapon.CurrentWeapon.WeaponAmmo == null)
             {
                 return false;
             }
