@@ -378,6 +378,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                 Character character = Instantiate(EnemyPrefabs[Random.Range(0, EnemyPrefabs.Length)], spawnPos, Quaternion.identity);
                 character.transform.SetParent(EnemyRoot);
                 character.transform.localScale = isElite ? Vector3.one * 1.2f : Vector3.one;
+                if (isElite) character.InitializationToElite();
             };
             SoundManager.Instance.PlaySound(Audio_Type_Enum.Audio_Type_Enemy_Spawn);
         }
@@ -386,6 +387,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
             Character character = Instantiate(EnemyPrefabs[Random.Range(0, EnemyPrefabs.Length)], spawnPos, Quaternion.identity);
             character.transform.SetParent(EnemyRoot);
             character.transform.localScale = isElite ? Vector3.one * 1.2f : Vector3.one;
+            if (isElite) character.InitializationToElite();
         }
     }
 
@@ -404,6 +406,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                 Character character = Instantiate(EnemyPrefabs[enemyId], spawnPos, Quaternion.identity);
                 character.transform.SetParent(EnemyRoot);
                 character.transform.localScale = isElite ? Vector3.one * 1.2f : Vector3.one;
+                if (isElite) character.InitializationToElite();
             };
             SoundManager.Instance.PlaySound(Audio_Type_Enum.Audio_Type_Enemy_Spawn);
         }
@@ -412,6 +415,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
             Character character = Instantiate(EnemyPrefabs[enemyId], spawnPos, Quaternion.identity);
             character.transform.SetParent(EnemyRoot);
             character.transform.localScale = isElite ? Vector3.one * 1.2f : Vector3.one;
+            if (isElite) character.InitializationToElite();
         }
     }
 

@@ -182,6 +182,7 @@ public class BattleTests : GameTest
             Assert.All(enemies, e => Assert.Contains(int.Parse(e.name.Substring(5, 2)), world1));
             // The EliteEnemy relic lifts the elite chance 0.85 to 1.
             Assert.All(enemies, e => Assert.Equal(1.2f, e.transform.localScale.x));
+            Assert.All(enemies, e => Assert.True(e.IsElite));
             Assert.False(probe.Got(UIEvent.PlaySceneClearFx) || probe.Got(UIEvent.PlayRoomClearFx));
             KillAll(enemies);
             kills += enemies.Length;
