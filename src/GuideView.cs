@@ -287,6 +287,7 @@ public class GuideView : BaseView
           case 6:
               transform.GetChild(7).gameObject.SetActive(false);
               InputManager.InputBlock = false;
+              StartCoroutine(SingletonMonoBehaviour<AdManager>.Get().LoopPlayBanner());
               break;
           case 7:
               transform.GetChild(8).gameObject.SetActive(false);
@@ -326,7 +327,7 @@ public class GuideView : BaseView
                 break;
             case 6:
                 // At step 6 the weapon is stopped and the banner ad closed while the relic choice
-                // is shown. Confirm restarts the banner loop.
+                // is shown. Confirm, or cancel through Next, restarts the banner loop.
                 GuideManager.Instance.Player.CharacterHandleWeapon.CurrentWeapon.CaseWeaponStop();
                 transform.GetChild(7).gameObject.SetActive(true);
                 SingletonMonoBehaviour<AdManager>.Instance.CloseBanner();

@@ -378,6 +378,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                     // network error.
                     File.WriteAllBytes(dataPath, request.downloadHandler.data);
                 }
+                request.Dispose();
             }
             BinaryFormatter formatter = new BinaryFormatter();
             // The binder limits which types the formatter may create while reading the file.

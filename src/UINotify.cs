@@ -50,7 +50,9 @@ public class UINotify : Singleton<UINotify>
         List<BaseViewAction> l = null;
         if (m_observersDic.ContainsKey(data.Name))
         {
-            l = m_observersDic[data.Name];
+            // A copy, so an observer that registers or removes one while handling this doesn't
+            // change who gets it.
+            l = new List<BaseViewAction>(m_observersDic[data.Name]);
         }
         if (l != null)
         {

@@ -5,7 +5,7 @@ using System.Text;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         public enum Result
         {
@@ -58,6 +58,11 @@ namespace UnityEngine.Networking
             UnityWebRequestAsyncOperation operation = new UnityWebRequestAsyncOperation();
             operation.SetDone();
             return operation;
+        }
+
+        public void Dispose()
+        {
+            downloadHandler = null;
         }
 
         private static string LocalPath(string uri)
