@@ -304,7 +304,8 @@ public class GameView : BaseView
 
         if (curMaxHp != maxHp)
         {
-            // One heart per two points, rounded up, as in the first build: 6 to 7 adds a heart.
+            // One heart per two points, rounded up, as when the row is first built: 6 to 7 adds a
+            // heart.
             var diff = Mathf.Abs(Mathf.CeilToInt(maxHp / 2.0f) - hpViews.Count);
             // 增加最大hp行
             if (curMaxHp < maxHp)
