@@ -377,7 +377,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
             {
                 Character character = Instantiate(EnemyPrefabs[Random.Range(0, EnemyPrefabs.Length)], spawnPos, Quaternion.identity);
                 character.transform.SetParent(EnemyRoot);
-                character.transform.localScale = isElite ? Vector3.one * 1.2f : Vector3.one;
+                character.transform.localScale = isElite ? Vector3.one * GameConstants.EliteEnemy_BodyType : Vector3.one;
                 if (isElite) character.InitializationToElite();
             };
             SoundManager.Instance.PlaySound(Audio_Type_Enum.Audio_Type_Enemy_Spawn);
@@ -386,7 +386,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
         {
             Character character = Instantiate(EnemyPrefabs[Random.Range(0, EnemyPrefabs.Length)], spawnPos, Quaternion.identity);
             character.transform.SetParent(EnemyRoot);
-            character.transform.localScale = isElite ? Vector3.one * 1.2f : Vector3.one;
+            character.transform.localScale = isElite ? Vector3.one * GameConstants.EliteEnemy_BodyType : Vector3.one;
             if (isElite) character.InitializationToElite();
         }
     }
@@ -405,7 +405,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
             {
                 Character character = Instantiate(EnemyPrefabs[enemyId], spawnPos, Quaternion.identity);
                 character.transform.SetParent(EnemyRoot);
-                character.transform.localScale = isElite ? Vector3.one * 1.2f : Vector3.one;
+                character.transform.localScale = isElite ? Vector3.one * GameConstants.EliteEnemy_BodyType : Vector3.one;
                 if (isElite) character.InitializationToElite();
             };
             SoundManager.Instance.PlaySound(Audio_Type_Enum.Audio_Type_Enemy_Spawn);
@@ -414,7 +414,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
         {
             Character character = Instantiate(EnemyPrefabs[enemyId], spawnPos, Quaternion.identity);
             character.transform.SetParent(EnemyRoot);
-            character.transform.localScale = isElite ? Vector3.one * 1.2f : Vector3.one;
+            character.transform.localScale = isElite ? Vector3.one * GameConstants.EliteEnemy_BodyType : Vector3.one;
             if (isElite) character.InitializationToElite();
         }
     }
@@ -430,7 +430,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
         {
             Character character = Instantiate(EnemyPrefabs[enemyId], spawnPos, Quaternion.identity);
             character.transform.SetParent(EnemyRoot);
-            character.transform.localScale = Vector3.one * 1.2f;
+            character.transform.localScale = Vector3.one * GameConstants.EliteEnemy_BodyType;
             // This overload always spawns an elite, with a 1.2 scale, and always plays the effect.
             // Unlike the other overloads, it plays no spawn sound.
             character.InitializationToElite();
