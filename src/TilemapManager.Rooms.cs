@@ -486,7 +486,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
         // The chest prefab is picked by Quality minus 1, so a quality value of 1 maps to
         // WeaponChest[0]. If the resource fails to load, inventoryWeapon is null and this line
         // throws.
-        var chest = Instantiate(WeaponChest[(int)inventoryWeapon.Quality - 1], spawnPos, Quaternion.identity, PropRoot);
+        var chest = Instantiate(WeaponChest[inventoryWeapon.Quality - 1], spawnPos, Quaternion.identity, PropRoot);
 
         var keyChest = chest.GetComponent<KeyOperatedWeaponChest>();
         keyChest.Setup(inventoryWeapon);
