@@ -458,7 +458,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
 
     public void GeneratePortal(Vector3 spawnPos)
     {
-        GameObject portal = Instantiate(Portal, spawnPos, Quaternion.identity);
+        Instantiate(Portal, spawnPos, Quaternion.identity);
     }
 
     /// <summary>
@@ -488,8 +488,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
         // throws.
         var chest = Instantiate(WeaponChest[inventoryWeapon.Quality - 1], spawnPos, Quaternion.identity, PropRoot);
 
-        var keyChest = chest.GetComponent<KeyOperatedWeaponChest>();
-        keyChest.Setup(inventoryWeapon);
+        chest.GetComponent<KeyOperatedWeaponChest>().Setup(inventoryWeapon);
     }
 
     /// <summary>
