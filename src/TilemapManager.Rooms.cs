@@ -71,7 +71,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
         {
             // This first pass places the door at the start of each path, on room x's side, and
             // files it under room x.
-            GameObject HorDoor = null;
+            GameObject door = null;
             int direction = 0;
 
             int roomId;
@@ -124,27 +124,27 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                 // mirror the collider offset so that the collider sits on the room's side of the
                 // door.
                 case 0:
-                    HorDoor = Instantiate(VerticalDoors[CurrentScene], Paths[i].position - Vector3.right * 0.5f, Quaternion.identity);
-                    var HorAsset = HorDoor.GetComponent<BoxCollider2D>();
-                    HorAsset.offset = new Vector2(-HorAsset.offset.x, HorAsset.offset.y);
+                    door = Instantiate(VerticalDoors[CurrentScene], Paths[i].position - Vector3.right * 0.5f, Quaternion.identity);
+                    var rightDoorCollider = door.GetComponent<BoxCollider2D>();
+                    rightDoorCollider.offset = new Vector2(-rightDoorCollider.offset.x, rightDoorCollider.offset.y);
                     break;
                 case 1:
-                    HorDoor = Instantiate(HorizontalDoors[CurrentScene], Paths[i].position + Vector3.right - Vector3.up * 0.5f, Quaternion.identity);
-                    var VerAsset = HorDoor.GetComponent<BoxCollider2D>();
-                    VerAsset.offset = new Vector2(VerAsset.offset.x, -VerAsset.offset.y);
+                    door = Instantiate(HorizontalDoors[CurrentScene], Paths[i].position + Vector3.right - Vector3.up * 0.5f, Quaternion.identity);
+                    var topDoorCollider = door.GetComponent<BoxCollider2D>();
+                    topDoorCollider.offset = new Vector2(topDoorCollider.offset.x, -topDoorCollider.offset.y);
                     break;
                 case 2:
-                    HorDoor = Instantiate(VerticalDoors[CurrentScene], Paths[i].position + Vector3.right * 0.5f, Quaternion.identity);
+                    door = Instantiate(VerticalDoors[CurrentScene], Paths[i].position + Vector3.right * 0.5f, Quaternion.identity);
                     break;
                 case 3:
-                    HorDoor = Instantiate(HorizontalDoors[CurrentScene], Paths[i].position + Vector3.right - Vector3.up * 0.5f, Quaternion.identity);
+                    door = Instantiate(HorizontalDoors[CurrentScene], Paths[i].position + Vector3.right - Vector3.up * 0.5f, Quaternion.identity);
                     break;
                 default:
                     break;
             }
 
-            HorDoor.transform.SetParent(DoorRoot);
-            var keyOperatedZone = HorDoor.GetComponent<KeyOperatedZone>();
+            door.transform.SetParent(DoorRoot);
+            var keyOperatedZone = door.GetComponent<KeyOperatedZone>();
             // The direction points from the door's own room toward the neighbour. Both passes set
             // it this way.
             keyOperatedZone.DoorDirection = direct;
@@ -155,7 +155,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
         {
             // This second pass places the door at the far end of the same path, on room y's side,
             // and files it under room y. It offsets by the path collider's size to reach that end.
-            GameObject VerDoor = null;
+            GameObject door = null;
             int direction = 0;
 
             int roomId;
@@ -203,27 +203,27 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                 case 0:
                     // The offset is pushed back by the path collider's width. For example, a path
                     // of width 3 moves the door 3 units further left than in the first pass.
-                    VerDoor = Instantiate(VerticalDoors[CurrentScene], Paths[i].position - Vector3.right * 0.5f - Vector3.right * Paths[i].GetComponent<BoxCollider2D>().size.x, Quaternion.identity);
-                    var HorAsset = VerDoor.GetComponent<BoxCollider2D>();
-                    HorAsset.offset = new Vector2(-HorAsset.offset.x, HorAsset.offset.y);
+                    door = Instantiate(VerticalDoors[CurrentScene], Paths[i].position - Vector3.right * 0.5f - Vector3.right * Paths[i].GetComponent<BoxCollider2D>().size.x, Quaternion.identity);
+                    var rightDoorCollider = door.GetComponent<BoxCollider2D>();
+                    rightDoorCollider.offset = new Vector2(-rightDoorCollider.offset.x, rightDoorCollider.offset.y);
                     break;
                 case 1:
-                    VerDoor = Instantiate(HorizontalDoors[CurrentScene], Paths[i].position + Vector3.right - Vector3.up * 0.5f - Vector3.up * Paths[i].GetComponent<BoxCollider2D>().size.y, Quaternion.identity);
-                    var VerAsset = VerDoor.GetComponent<BoxCollider2D>();
-                    VerAsset.offset = new Vector2(VerAsset.offset.x, -VerAsset.offset.y);
+                    door = Instantiate(HorizontalDoors[CurrentScene], Paths[i].position + Vector3.right - Vector3.up * 0.5f - Vector3.up * Paths[i].GetComponent<BoxCollider2D>().size.y, Quaternion.identity);
+                    var topDoorCollider = door.GetComponent<BoxCollider2D>();
+                    topDoorCollider.offset = new Vector2(topDoorCollider.offset.x, -topDoorCollider.offset.y);
                     break;
                 case 2:
-                    VerDoor = Instantiate(VerticalDoors[CurrentScene], Paths[i].position + Vector3.right * 0.5f + Vector3.right * Paths[i].GetComponent<BoxCollider2D>().size.x, Quaternion.identity);
+                    door = Instantiate(VerticalDoors[CurrentScene], Paths[i].position + Vector3.right * 0.5f + Vector3.right * Paths[i].GetComponent<BoxCollider2D>().size.x, Quaternion.identity);
                     break;
                 case 3:
-                    VerDoor = Instantiate(HorizontalDoors[CurrentScene], Paths[i].position + Vector3.right - Vector3.up * 0.5f + Vector3.up * Paths[i].GetComponent<BoxCollider2D>().size.y, Quaternion.identity);
+                    door = Instantiate(HorizontalDoors[CurrentScene], Paths[i].position + Vector3.right - Vector3.up * 0.5f + Vector3.up * Paths[i].GetComponent<BoxCollider2D>().size.y, Quaternion.identity);
                     break;
                 default:
                     break;
             }
 
-            VerDoor.transform.SetParent(DoorRoot);
-            var keyOperatedZone = VerDoor.GetComponent<KeyOperatedZone>();
+            door.transform.SetParent(DoorRoot);
+            var keyOperatedZone = door.GetComponent<KeyOperatedZone>();
             keyOperatedZone.DoorDirection = direct;
             Doors[roomId].Add(keyOperatedZone);
         }
