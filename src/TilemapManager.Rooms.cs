@@ -471,12 +471,12 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
         // The thresholds are cumulative. Rolls 0–49 give tier 1 (50%), 50–79 tier 2 (30%), 80–89
         // tier 3 (10%), 90–95 tier 4 (6%) and 96–99 tier 5 (4%). Because the roll is below 100,
         // one tier is always chosen.
-        int randomIndex = Random.Range(0, 100);
+        int roll = Random.Range(0, 100);
 
         InventoryWeapon inventoryWeapon = null;
         for(int i = 0; i < PERCENT_TABLE.Length; ++i)
         {
-            if (randomIndex < PERCENT_TABLE[i])
+            if (roll < PERCENT_TABLE[i])
             {
                 inventoryWeapon = Resources.Load<InventoryWeapon>("Data/" + "data_weapon_" + "02_0" + (i + 1));
                 break;

@@ -519,16 +519,16 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
     {
         // The size tier is picked from the cumulative chances: up to AA gives tier 1, up to AA +
         // AB gives tier 2, and everything above gives tier 3. randomFactorAC is never read here.
-        float randomFactorTemp = UnityEngine.Random.Range(0, 100f);
-        if (randomFactorTemp <= randomFactorAA)
+        float roll = UnityEngine.Random.Range(0, 100f);
+        if (roll <= randomFactorAA)
         {
             rectangularArea = 1;
         }
-        else if (randomFactorTemp > randomFactorAA && randomFactorTemp <= randomFactorAA + randomFactorAB)
+        else if (roll > randomFactorAA && roll <= randomFactorAA + randomFactorAB)
         {
             rectangularArea = 2;
         }
-        else if (randomFactorTemp > randomFactorAA + randomFactorAB && randomFactorTemp <= 100)
+        else if (roll > randomFactorAA + randomFactorAB && roll <= 100)
         {
             rectangularArea = 3;
         }
@@ -540,10 +540,10 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                 // limits must leave at least one reachable size, or this loop never ends.
                 do
                 {
-                    randomFactorTemp = UnityEngine.Random.Range(0, 100f);
+                    roll = UnityEngine.Random.Range(0, 100f);
                     // Below randomFactorAD the room is square. Otherwise it is randomly either
                     // taller than wide (0.5 to 0.9) or wider than tall (1.1 to 2).
-                    if (randomFactorTemp < randomFactorAD)
+                    if (roll < randomFactorAD)
                     {
                         aspectRatio = 1;
                     }
