@@ -249,9 +249,9 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
         TilemapShadowPolygon.verts = points.ToArray();
 
         //颜色渐变
-        var bgShader = Camera.main.transform.GetChild(0).GetComponent<MeshRenderer>().material;
-        bgShader.SetColor("_Color1", GameConstants.Color_Gradient_Bg[CurrentScene][0]);
-        bgShader.SetColor("_Color2", GameConstants.Color_Gradient_Bg[CurrentScene][1]);
+        var bgMaterial = Camera.main.transform.GetChild(0).GetComponent<MeshRenderer>().material;
+        bgMaterial.SetColor("_Color1", GameConstants.Color_Gradient_Bg[CurrentScene][0]);
+        bgMaterial.SetColor("_Color2", GameConstants.Color_Gradient_Bg[CurrentScene][1]);
     }
 
     /// <summary>
