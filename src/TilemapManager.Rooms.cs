@@ -825,15 +825,15 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
     /// <summary>
     /// 选择落点
     /// </summary>
-    public bool CheckPoint(Vector3Int vector3Int)
+    public bool CheckPoint(Vector3Int cell)
     {
         // A free cell must have ground or special terrain, must have no wall on either layer, and
         // must not be a hole.
-        if (groundTilemap.GetTile(vector3Int) || specialTerrainTilemap.GetTile(vector3Int))
+        if (groundTilemap.GetTile(cell) || specialTerrainTilemap.GetTile(cell))
         {
-            if (!topWallTilemap.GetTile(vector3Int) && !bottomWallTilemap.GetTile(vector3Int))
+            if (!topWallTilemap.GetTile(cell) && !bottomWallTilemap.GetTile(cell))
             {
-                if (!holesTilemap.GetTile(vector3Int))
+                if (!holesTilemap.GetTile(cell))
                 {
                     return true;
                 }
@@ -845,7 +845,7 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
     /// <summary>
     /// 选择落点
     /// </summary>
-    public bool CheckPoint(int index, Vector3Int vector3Int)
+    public bool CheckPoint(int index, Vector3Int cell)
     {
         // An index out of range skips the object check instead of throwing. The cell is then
         // judged by the tilemaps alone.
@@ -856,18 +856,18 @@ public partial class TilemapManager : MMSingleton<TilemapManager>, MMEventListen
                 // Object positions are cell centres, so subtracting 0.5 gives the cell coordinate.
                 // The exact float comparison only matches objects placed exactly at a cell centre.
                 var position = DestructibleObjects[index][i].position - new Vector3(0.5f, 0.5f);
-                if (position.x == vector3Int.x && position.y == vector3Int.y)
+                if (position.x == cell.x && position.y == cell.y)
                 {
                     return false;
                 }
             }
         }
 
-        if (groundTilemap.GetTile(vector3Int) || specialTerrainTilemap.GetTile(vector3Int))
+        if (groundTilemap.GetTile(cell) || specialTerrainTilemap.GetTile(cell))
         {
-            if (!topWallTilemap.GetTile(vector3Int) && !bottomWallTilemap.GetTile(vector3Int))
+            if (!topWallTilemap.GetTile(cell) && !bottomWallTilemap.GetTile(cell))
             {
-                if (!holesTilemap.GetTile(vector3Int))
+                if (!holesTilemap.GetTile(cell))
                 {
                     return true;
                 }
