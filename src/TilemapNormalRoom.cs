@@ -225,7 +225,7 @@ public class TilemapNormalRoom : TilemapBattleRoom
                 }
             }
             // This builds a flat list of 1-based enemy ids. GenerateEnemy later receives id - 1.
-            List<int> enemyListTmp = new List<int>();
+            List<int> unshuffledEnemyList = new List<int>();
             for (int i = 0; i < enemyType1Count; i++)
             {
                 if (enemyType1IsRange) //等级1-3
@@ -237,24 +237,24 @@ public class TilemapNormalRoom : TilemapBattleRoom
                     // enemyType1Id - 1 indexes rangeEnemyIndexList, so range ids must lie between
                     // 1 and the number of its rows.
                     if (randomRatio <= rangeEnemyRatioList[TilemapManager.Instance.CurrentLevel - 1][0])
-                        enemyListTmp.Add(rangeEnemyIndexList[enemyType1Id - 1][0]);
+                        unshuffledEnemyList.Add(rangeEnemyIndexList[enemyType1Id - 1][0]);
                     else if (randomRatio <= rangeEnemyRatioList[TilemapManager.Instance.CurrentLevel - 1][1])
-                        enemyListTmp.Add(rangeEnemyIndexList[enemyType1Id - 1][1]);
+                        unshuffledEnemyList.Add(rangeEnemyIndexList[enemyType1Id - 1][1]);
                     else if (randomRatio <= rangeEnemyRatioList[TilemapManager.Instance.CurrentLevel - 1][2])
-                        enemyListTmp.Add(rangeEnemyIndexList[enemyType1Id - 1][2]);
+                        unshuffledEnemyList.Add(rangeEnemyIndexList[enemyType1Id - 1][2]);
                     else
-                        enemyListTmp.Add(rangeEnemyIndexList[enemyType1Id - 1][3]);
+                        unshuffledEnemyList.Add(rangeEnemyIndexList[enemyType1Id - 1][3]);
                 }
                 else
                 {
                     if (enemyType1Id == 2) // 与雷管ID相同复制一次
                     {
-                        enemyListTmp.Add(enemyType1Id);
+                        unshuffledEnemyList.Add(enemyType1Id);
                         // The extra copy is also added to the kill counter, so the next wave waits
                         // for it to die too.
                         enemyCount++;
                     }
-                    enemyListTmp.Add(enemyType1Id);
+                    unshuffledEnemyList.Add(enemyType1Id);
                 }
             }
 
@@ -264,23 +264,23 @@ public class TilemapNormalRoom : TilemapBattleRoom
                 {
                     randomRatio = Random.Range(1, 101);
                     if (randomRatio <= rangeEnemyRatioList[TilemapManager.Instance.CurrentLevel - 1][0])
-                        enemyListTmp.Add(rangeEnemyIndexList[enemyType2Id - 1][0]);
+                        unshuffledEnemyList.Add(rangeEnemyIndexList[enemyType2Id - 1][0]);
                     else if (randomRatio <= rangeEnemyRatioList[TilemapManager.Instance.CurrentLevel - 1][1])
-                        enemyListTmp.Add(rangeEnemyIndexList[enemyType2Id - 1][1]);
+                        unshuffledEnemyList.Add(rangeEnemyIndexList[enemyType2Id - 1][1]);
                     else if (randomRatio <= rangeEnemyRatioList[TilemapManager.Instance.CurrentLevel - 1][2])
-                        enemyListTmp.Add(rangeEnemyIndexList[enemyType2Id - 1][2]);
+                        unshuffledEnemyList.Add(rangeEnemyIndexList[enemyType2Id - 1][2]);
                     else
-                        enemyListTmp.Add(rangeEnemyIndexList[enemyType2Id - 1][3]);
+                        unshuffledEnemyList.Add(rangeEnemyIndexList[enemyType2Id - 1][3]);
                 }
                 else
                 {
                     if (enemyType2Id == 2) // 与雷管ID相同复制一次
                     {
-                        enemyListTmp.Add(enemyType2Id);
+                        unshuffledEnemyList.Add(enemyType2Id);
                         enemyCount++;
                     }
 
-                    enemyListTmp.Add(enemyType2Id);
+                    unshuffledEnemyList.Add(enemyType2Id);
                 }
             }
             for (int i = 0; i < enemyType3Count; i++)
@@ -289,22 +289,22 @@ public class TilemapNormalRoom : TilemapBattleRoom
                 {
                     randomRatio = Random.Range(1, 101);
                     if (randomRatio <= rangeEnemyRatioList[TilemapManager.Instance.CurrentLevel - 1][0])
-                        enemyListTmp.Add(rangeEnemyIndexList[enemyType3Id - 1][0]);
+                        unshuffledEnemyList.Add(rangeEnemyIndexList[enemyType3Id - 1][0]);
                     else if (randomRatio <= rangeEnemyRatioList[TilemapManager.Instance.CurrentLevel - 1][1])
-                        enemyListTmp.Add(rangeEnemyIndexList[enemyType3Id - 1][1]);
+                        unshuffledEnemyList.Add(rangeEnemyIndexList[enemyType3Id - 1][1]);
                     else if (randomRatio <= rangeEnemyRatioList[TilemapManager.Instance.CurrentLevel - 1][2])
-                        enemyListTmp.Add(rangeEnemyIndexList[enemyType3Id - 1][2]);
+                        unshuffledEnemyList.Add(rangeEnemyIndexList[enemyType3Id - 1][2]);
                     else
-                        enemyListTmp.Add(rangeEnemyIndexList[enemyType3Id - 1][3]);
+                        unshuffledEnemyList.Add(rangeEnemyIndexList[enemyType3Id - 1][3]);
                 }
                 else
                 {
                     if (enemyType3Id == 2) // 与雷管ID相同复制一次
                     {
-                        enemyListTmp.Add(enemyType3Id);
+                        unshuffledEnemyList.Add(enemyType3Id);
                         enemyCount++;
                     }
-                    enemyListTmp.Add(enemyType3Id);
+                    unshuffledEnemyList.Add(enemyType3Id);
                 }
             }
             for (int i = 0; i < enemyType4Count; i++)
@@ -313,33 +313,33 @@ public class TilemapNormalRoom : TilemapBattleRoom
                 {
                     randomRatio = Random.Range(1, 101);
                     if (randomRatio <= rangeEnemyRatioList[TilemapManager.Instance.CurrentLevel - 1][0])
-                        enemyListTmp.Add(rangeEnemyIndexList[enemyType4Id - 1][0]);
+                        unshuffledEnemyList.Add(rangeEnemyIndexList[enemyType4Id - 1][0]);
                     else if (randomRatio <= rangeEnemyRatioList[TilemapManager.Instance.CurrentLevel - 1][1])
-                        enemyListTmp.Add(rangeEnemyIndexList[enemyType4Id - 1][1]);
+                        unshuffledEnemyList.Add(rangeEnemyIndexList[enemyType4Id - 1][1]);
                     else if (randomRatio <= rangeEnemyRatioList[TilemapManager.Instance.CurrentLevel - 1][2])
-                        enemyListTmp.Add(rangeEnemyIndexList[enemyType4Id - 1][2]);
+                        unshuffledEnemyList.Add(rangeEnemyIndexList[enemyType4Id - 1][2]);
                     else
-                        enemyListTmp.Add(rangeEnemyIndexList[enemyType4Id - 1][3]);
+                        unshuffledEnemyList.Add(rangeEnemyIndexList[enemyType4Id - 1][3]);
                 }
                 else
                 {
                     if (enemyType4Id == 2) // 与雷管ID相同复制一次
                     {
-                        enemyListTmp.Add(enemyType4Id);
+                        unshuffledEnemyList.Add(enemyType4Id);
                         enemyCount++;
                     }
-                    enemyListTmp.Add(enemyType4Id);
+                    unshuffledEnemyList.Add(enemyType4Id);
                 }
             }
             
             // Shuffles by drawing random elements. Remove drops the first equal value, which
             // leaves the same multiset because equal entries are interchangeable.
             List<int> enemyList = new List<int>();
-            while (enemyListTmp.Count>0)
+            while (unshuffledEnemyList.Count>0)
             {
-                int tmp = enemyListTmp[Random.Range(0,enemyListTmp.Count)];
-                enemyList.Add(tmp);
-                enemyListTmp.Remove(tmp);
+                int enemyId = unshuffledEnemyList[Random.Range(0,unshuffledEnemyList.Count)];
+                enemyList.Add(enemyId);
+                unshuffledEnemyList.Remove(enemyId);
             }
             for (int i = 0; i < enemyList.Count; i++)
             {
