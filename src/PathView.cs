@@ -17,7 +17,7 @@ public class PathView : BaseView
     // 定位
     public void Locate(bool located)
     {
-        // Shows a minimap room as the current location or as already explored.
+        // Shows a minimap path as the current location or as already explored.
         path.color = located ? UIConstants.Color_UI_Minimap_CurrentLocation : UIConstants.Color_UI_Minimap_Explored;
     }
     #endregion
