@@ -11,7 +11,7 @@ using UnityEngine;
 using UnityEngine.Tilemaps;
 using Xunit;
 
-// Issue 8: room battles, enemy deaths, rewards, pickups and the shop, on a small hand-made floor (seed 1).
+// Room battles, enemy deaths, rewards, pickups and the shop, on a small hand-made floor (seed 1).
 public class BattleTests : GameTest
 {
     class Probe : BaseViewAction
@@ -192,7 +192,7 @@ public class BattleTests : GameTest
         // Each elite dropped two one-coins, the stray one.
         Assert.Equal(2 * kills + 1, Drops().Count(t => t.GetComponent<Coin>() != null));
 
-        // The clear tween's end sends UnlockDoors (GameView, issue 9).
+        // The clear tween's end sends UnlockDoors (GameView).
         MMGameEvent.Trigger("UnlockDoors");
         Assert.False(doors[0][0].Locked);
         Assert.Equal(GameState.GameState_Idle, GameManager.Instance.GameState);

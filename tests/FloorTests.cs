@@ -13,7 +13,7 @@ using UnityEngine.Tilemaps;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 7: scene_game generates a floor on "GenerateMap" (LevelManager.Start sends it), the HUD's minimap follows the hero.
+// scene_game generates a floor on "GenerateMap" (LevelManager.Start sends it), the HUD's minimap follows the hero.
 public class FloorTests : GameTest
 {
     static Tilemap Map(GameObject parent, string name)

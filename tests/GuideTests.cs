@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Issues 13 and 18: the tutorial level (GuideManager), the guide screen's steps and its trigger zones.
+// The tutorial level (GuideManager), the guide screen's steps and its trigger zones.
 public class GuideTests : GameTest
 {
     Transform[] coinPrefabs = new Transform[4];

@@ -11,7 +11,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 9: the in-run HUD (GameView) that LevelManager opens, fed by the hero's own parts.
+// The in-run HUD (GameView) that LevelManager opens, fed by the hero's own parts.
 public class HudTests : GameTest
 {
     class Probe : MMEventListener<MMGameEvent>

@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.Tilemaps;
 using Xunit;
 
-// Issue 10: relics granted, stacked, offered on the reward screen, dropped by the boss, kept across floors, listed on pause.
+// Relics granted, stacked, offered on the reward screen, dropped by the boss, kept across floors, listed on pause.
 public class RelicTests : GameTest
 {
     // What a level scene holds for relics: the managers, the two inventories, the hero prefab with a gun, pool prefabs.

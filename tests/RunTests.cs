@@ -72,7 +72,7 @@ public class RunTests : GameTest
         levelManager.AddComponent<LevelManager>().PlayerPrefabs = new[] { character };
     }
 
-    // Runs the loading screen until scene_game is up. The floor's map is issue 7's: the TilemapManager
+    // Runs the loading screen until scene_game is up. No map is generated: the TilemapManager
     // sits out LevelManager's GenerateMap and takes the saved level as its Initialization would.
     Character EnterFloor()
     {

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 6: the colony upgrade screens and what they give the next run.
+// The colony upgrade screens and what they give the next run.
 public class UpgradeTests : GameTest
 {
     static readonly int Today = DateTime.Now.DayOfYear;

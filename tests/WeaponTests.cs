@@ -6,7 +6,7 @@ using ND_VariaBULLET;
 using UnityEngine;
 using Xunit;
 
-// Issue 12: laser, boss attack, effects, bullet pooling, weapon use and damage.
+// Laser, boss attack, effects, bullet pooling, weapon use and damage.
 public class WeaponTests : GameTest
 {
     const int WallLayer = 8, EnemyLayer = 13;
