@@ -1,4 +1,4 @@
-// Stand-in asset reader for Resources: parses the plain-text prefab and asset format of the project (see the brief) into objects.
+// Stand-in asset reader for Resources: parses the plain-text prefab and asset format of the project into objects.
 using System;
 using System.Collections;
 using System.Collections.Generic;

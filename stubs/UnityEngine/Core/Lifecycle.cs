@@ -1,4 +1,4 @@
-// Stand-in engine host, part 2: message calls by reflection, activation (Awake/OnEnable/OnDisable) and destruction.
+// Stand-in engine host (not Unity API): message calls by reflection, activation (Awake/OnEnable/OnDisable) and destruction.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

@@ -1,4 +1,4 @@
-// Stand-in engine host, part 3: coroutines (null, WaitForSeconds, WaitForEndOfFrame, AsyncOperation, nested) and Invoke.
+// Stand-in engine host (not Unity API): coroutines (null, WaitForSeconds, WaitForEndOfFrame, AsyncOperation, nested) and Invoke.
 using System;
 using System.Collections;
 using System.Collections.Generic;
