@@ -307,7 +307,7 @@ public class FloorTests : GameTest
             m.GenerateWeaponChest(Vector3.zero);
             var chest = props.GetChild(props.childCount - 1).GetComponent<KeyOperatedWeaponChest>();
             Assert.Equal("WeaponChest" + tier + "(Clone)", chest.name);
-            Assert.Equal(tier, (int)chest.Weapon.Quality);
+            Assert.Equal(tier, chest.Weapon.Quality);
             Assert.Equal("02_0" + tier, chest.Weapon.ItemID);
             tiers.Add(tier);
         }
