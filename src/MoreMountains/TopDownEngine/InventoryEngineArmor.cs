@@ -31,12 +31,12 @@ namespace MoreMountains.TopDownEngine
 			    return false;
 		    }
 		    // we pass all the parameters relative to shield
-		    Health eventHealth = TargetInventory.Owner.GetComponent<Health> ();
-		    if (eventHealth != null)
+		    Health characterHealth = TargetInventory.Owner.GetComponent<Health> ();
+		    if (characterHealth != null)
 		    {
 			    // Passes null as the instigator, whereas the health item passes the inventory's
 			    // GameObject.
-			    eventHealth.GetArmor(ArmorBonus, null);
+			    characterHealth.GetArmor(ArmorBonus, null);
 			    return true;
 		    }
 		    return false;

@@ -30,11 +30,11 @@ namespace MoreMountains.TopDownEngine
 		    {
 			    return false;
 		    }
-		    Health eventHealth = TargetInventory.Owner.GetComponent<Health> ();
-		    if (eventHealth != null)
+		    Health characterHealth = TargetInventory.Owner.GetComponent<Health> ();
+		    if (characterHealth != null)
 		    {
 			    // The inventory's GameObject is passed as the instigator of the heal.
-			    eventHealth.GetHealth(HealthBonus, TargetInventory.gameObject);
+			    characterHealth.GetHealth(HealthBonus, TargetInventory.gameObject);
 			    return true;
 		    }
 		    return false;
