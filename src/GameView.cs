@@ -215,10 +215,10 @@ public class GameView : BaseView
             guidebtns[i] = guide.GetChild(i).Find("btnnext").GetComponent<Button>();
 
             // Copied so each closure hides its own guide page rather than the final loop value.
-            var temp = i;
+            var page = i;
             guidebtns[i].onClick.AddListener(() =>
             {
-                guide.GetChild(temp).gameObject.SetActive(false);
+                guide.GetChild(page).gameObject.SetActive(false);
                 // Closing a guide page lifts the input block set by RoomGuide.
                 InputManager.InputBlock = false;
             });
