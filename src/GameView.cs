@@ -173,9 +173,8 @@ public class GameView : BaseView
         // opening
         scenename = this.GetChildComponent<Text>("opening/areaname");
         scenelv = this.GetChildComponent<Text>("opening/level");
-        var progressDotween = this.GetChildComponent<DOTweenAnimation>("opening/progress");
         // The opening progress bar only starts sliding once the opening tween has finished.
-        progressDotween.onComplete.AddListener(() => { progressSliding = true; });
+        this.GetChildComponent<DOTweenAnimation>("opening/progress").onComplete.AddListener(() => { progressSliding = true; });
         progress = this.GetChildComponent<Slider>("opening/progress/slider");
         levelpoints = GetChild("opening/progress/points").GetComponentsInChildren<Image>();
         bossroot = GetChild("opening/progress/bossroot").transform;
