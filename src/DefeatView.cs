@@ -80,9 +80,9 @@ public class DefeatView : BaseView
         // Unity's integer Random.Range leaves out the upper bound, so a room pays 68–98, a boss
         // 12–18 and a relic 6–9. They are rolled once per screen, so the animation and the ad
         // bonus use the same rates.
-        reward_passroom = UnityEngine.Random.Range(68, 99);
-        reward_defeatboss = UnityEngine.Random.Range(12, 19);
-        reward_gainartifact = UnityEngine.Random.Range(6, 10);
+        reward_passroom = UnityEngine.Random.Range(GameConstants.Score_PassRoom_Min, GameConstants.Score_PassRoom_Max + 1);
+        reward_defeatboss = UnityEngine.Random.Range(GameConstants.Score_DefeatBoss_Min, GameConstants.Score_DefeatBoss_Max + 1);
+        reward_gainartifact = UnityEngine.Random.Range(GameConstants.Score_GainArtifact_Min, GameConstants.Score_GainArtifact_Max + 1);
         // Example: 5 rooms at 80, 1 boss at 15 and 3 relics at 7 give 400 + 15 + 21 = 436.
         reward = GameManager.Instance.PassRoomCount * reward_passroom + GameManager.Instance.DefeatBossCount * reward_defeatboss + GameManager.Instance.GainArtifactCount * reward_gainartifact;
         // The payout is saved before any animation runs, so leaving the screen early still keeps
