@@ -24,7 +24,7 @@ public class DefeatView : BaseView
     private CharacterData characterData;
 
     private int score;
-    private int temptotalscore;
+    private int oldTotalScore;
     private int reward;
     private int reward_passroom;
     private int reward_defeatboss;
@@ -68,10 +68,10 @@ public class DefeatView : BaseView
         // Assumes the first player's Data is a CharacterData; any other type makes this cast
         // throw.
         characterData = (CharacterData)LevelManager.Instance.Players[0].Data;
-        // temptotalscore keeps the balance from before this run's payout. The animations and the
+        // oldTotalScore keeps the balance from before this run's payout. The animations and the
         // ad bonus all count up from it.
-        temptotalscore = ES3.Load<int>("SpaceEssence");
-        totalscore.text = temptotalscore.ToString();
+        oldTotalScore = ES3.Load<int>("SpaceEssence");
+        totalscore.text = oldTotalScore.ToString();
 
         // The relic count is taken from the relics held now, not counted during play, so it is set
         // before the reward is worked out.
@@ -89,7 +89,7 @@ public class DefeatView : BaseView
         // it.
         if (reward > 0)
         {
-            ES3.Save<int>("SpaceEssence", temptotalscore + reward);
+            ES3.Save<int>("SpaceEssence", oldTotalScore + reward);
         }
 
         StartCoroutine(ScoreAnimation());
@@ -262,7 +262,7 @@ public class DefeatView : BaseView
         totalscoreDotween.enabled = true;
         totalscoretemp.transform.DOLocalMoveY(40, 1);
         totalscoretemp.DOFade(0, 1);
-        float temp = temptotalscore;
+        float temp = oldTotalScore;
         float times = 10;
         float delta = deltascore / times;
 
@@ -273,7 +273,7 @@ public class DefeatView : BaseView
             yield return new WaitForEndOfFrame();
         }
         // Writes the exact final value in case the float steps rounded off.
-        totalscore.text = (temptotalscore + deltascore).ToString();
+        totalscore.text = (oldTotalScore + deltascore).ToString();
         totalscoreDotween.enabled = false;
         // The ad button appears only after the count-up, so the doubled animation can't start
         // while this one is still running.
@@ -286,7 +286,7 @@ public class DefeatView : BaseView
     /// </summary>
     IEnumerator AdTotalScoreAnimation(int deltascore)
     {
-        float temp = temptotalscore + deltascore;
+        float temp = oldTotalScore + deltascore;
         float times = 10;
         float delta = deltascore / times;
 
@@ -296,7 +296,7 @@ public class DefeatView : BaseView
             totalscore.text = Mathf.RoundToInt(temp).ToString();
             yield return new WaitForEndOfFrame();
         }
-        totalscore.text = (temptotalscore + deltascore * 2).ToString();
+        totalscore.text = (oldTotalScore + deltascore * 2).ToString();
     }
 
     private void Restart()
@@ -331,7 +331,7 @@ public class DefeatView : BaseView
             if (reward > 0)
             {
                 StartCoroutine(AdTotalScoreAnimation(reward));
-                ES3.Save<int>("SpaceEssence", temptotalscore + reward * 2);
+                ES3.Save<int>("SpaceEssence", oldTotalScore + reward * 2);
             }
             // Hides the button after one use, even when reward is 0, so the bonus can't be claimed
             // twice.
