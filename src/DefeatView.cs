@@ -140,11 +140,11 @@ public class DefeatView : BaseView
             score += GameManager.Instance.PassRoomCount * reward_passroom;
             float times = GameManager.Instance.PassRoomCount;
             float delta = 1;
-            float temp = 0;
+            float shown = 0;
             for (int x = 0; x < times; x++)
             {
-                temp += delta;
-                roomcount.text = temp.ToString();
+                shown += delta;
+                roomcount.text = shown.ToString();
                 yield return new WaitForEndOfFrame();
             }
 
@@ -153,12 +153,12 @@ public class DefeatView : BaseView
             // Dividing by a float keeps the fraction. Example: 436 over 10 steps adds 43.6 per
             // frame.
             delta = GameManager.Instance.PassRoomCount * reward_passroom / times;
-            temp = 0;
+            shown = 0;
 
             for (int x = 0; x < times; x++)
             {
-                temp += delta;
-                roomscore.text = Mathf.RoundToInt(temp).ToString();
+                shown += delta;
+                roomscore.text = Mathf.RoundToInt(shown).ToString();
                 yield return new WaitForEndOfFrame();
             }
             // Sets the exact product after the loop, so the last rounded step can't leave the
@@ -180,23 +180,23 @@ public class DefeatView : BaseView
             score += GameManager.Instance.DefeatBossCount * reward_defeatboss;
             float times = GameManager.Instance.DefeatBossCount;
             float delta = 1;
-            float temp = 0;
+            float shown = 0;
             for (int x = 0; x < times; x++)
             {
-                temp += delta;
-                bosscount.text = temp.ToString();
+                shown += delta;
+                bosscount.text = shown.ToString();
                 yield return new WaitForEndOfFrame();
             }
 
             yield return new WaitForSeconds(0.5f);
             times = 10;
             delta = GameManager.Instance.DefeatBossCount * reward_defeatboss / times;
-            temp = 0;
+            shown = 0;
 
             for (int x = 0; x < times; x++)
             {
-                temp += delta;
-                bossscore.text = Mathf.RoundToInt(temp).ToString();
+                shown += delta;
+                bossscore.text = Mathf.RoundToInt(shown).ToString();
                 yield return new WaitForEndOfFrame();
             }
             bossscore.text = (GameManager.Instance.DefeatBossCount * reward_defeatboss).ToString();
@@ -216,23 +216,23 @@ public class DefeatView : BaseView
             score += GameManager.Instance.GainArtifactCount * reward_gainartifact;
             float times = GameManager.Instance.GainArtifactCount;
             float delta = 1;
-            float temp = 0;
+            float shown = 0;
             for (int x = 0; x < times; x++)
             {
-                temp += delta;
-                artifactcount.text = temp.ToString();
+                shown += delta;
+                artifactcount.text = shown.ToString();
                 yield return new WaitForEndOfFrame();
             }
 
             yield return new WaitForSeconds(0.5f);
             times = 10;
             delta = GameManager.Instance.GainArtifactCount * reward_gainartifact / times;
-            temp = 0;
+            shown = 0;
 
             for (int x = 0; x < times; x++)
             {
-                temp += delta;
-                artifactscore.text = Mathf.RoundToInt(temp).ToString();
+                shown += delta;
+                artifactscore.text = Mathf.RoundToInt(shown).ToString();
                 yield return new WaitForEndOfFrame();
             }
             artifactscore.text = (GameManager.Instance.GainArtifactCount * reward_gainartifact).ToString();
@@ -262,14 +262,14 @@ public class DefeatView : BaseView
         totalscoreDotween.enabled = true;
         totalscoretemp.transform.DOLocalMoveY(40, 1);
         totalscoretemp.DOFade(0, 1);
-        float temp = oldTotalScore;
+        float shown = oldTotalScore;
         float times = 10;
         float delta = deltascore / times;
 
         for (int x = 0; x < times; x++)
         {
-            temp += delta;
-            totalscore.text = Mathf.RoundToInt(temp).ToString();
+            shown += delta;
+            totalscore.text = Mathf.RoundToInt(shown).ToString();
             yield return new WaitForEndOfFrame();
         }
         // Writes the exact final value in case the float steps rounded off.
@@ -286,14 +286,14 @@ public class DefeatView : BaseView
     /// </summary>
     IEnumerator AdTotalScoreAnimation(int deltascore)
     {
-        float temp = oldTotalScore + deltascore;
+        float shown = oldTotalScore + deltascore;
         float times = 10;
         float delta = deltascore / times;
 
         for (int x = 0; x < times; x++)
         {
-            temp += delta;
-            totalscore.text = Mathf.RoundToInt(temp).ToString();
+            shown += delta;
+            totalscore.text = Mathf.RoundToInt(shown).ToString();
             yield return new WaitForEndOfFrame();
         }
         totalscore.text = (oldTotalScore + deltascore * 2).ToString();
