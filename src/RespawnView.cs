@@ -47,8 +47,8 @@ public class RespawnView : BaseView
         // The ad option is hidden once the per-run ad respawn count reaches zero.
         adrespawnbtn.gameObject.SetActive(GameManager.Instance.AdRespawnTimes > 0);
 
-        respawnbtn.interactable = SpaceEssence >= 500;
-        respawnbtntext.color = SpaceEssence >= 500 ? Color.white : Color.red;
+        respawnbtn.interactable = SpaceEssence >= GameConstants.Price_Respawn;
+        respawnbtntext.color = SpaceEssence >= GameConstants.Price_Respawn ? Color.white : Color.red;
     }
 
     void Cancel()
@@ -84,9 +84,9 @@ public class RespawnView : BaseView
     {
         SoundManager.Instance.PlaySound(Audio_Type_Enum.Audio_Type_UI_Click);
         // Checked again even though the button is disabled below 500.
-        if (SpaceEssence >= 500)
+        if (SpaceEssence >= GameConstants.Price_Respawn)
         {
-            SpaceEssence -= 500;
+            SpaceEssence -= GameConstants.Price_Respawn;
             ES3.Save("SpaceEssence", SpaceEssence);
 
             Destroy(); //移除当前UI
