@@ -8,28 +8,13 @@ namespace UnityEngine
         public float pitch = 1f;
 
         private bool _playing;
-        private bool _paused;
         private float _startTime;
-        private float _pausedAt;
-        private float _oneShotEnd = float.NegativeInfinity;
 
-        public bool isPlaying
-        {
-            get
-            {
-                float now = Time.unscaledTime;
-                bool main = _playing && clip != null && (loop || now < _startTime + clip.length / System.Math.Max(System.Math.Abs(pitch), 1E-05f));
-                return main || now < _oneShotEnd;
-            }
-        }
+        public bool isPlaying => _playing && clip != null
+            && (loop || Time.unscaledTime < _startTime + clip.length / System.Math.Max(System.Math.Abs(pitch), 1E-05f));
 
         public void Play()
         {
-            if (_paused)
-            {
-                UnPause();
-                return;
-            }
             _playing = true;
             _startTime = Time.unscaledTime;
         }
@@ -37,19 +22,6 @@ namespace UnityEngine
         public void Stop()
         {
             _playing = false;
-            _paused = false;
-            _oneShotEnd = float.NegativeInfinity;
-        }
-
-        public void UnPause()
-        {
-            if (!_paused)
-            {
-                return;
-            }
-            _startTime = Time.unscaledTime - _pausedAt;
-            _playing = true;
-            _paused = false;
         }
     }
 }
