@@ -48,10 +48,10 @@ public class ArtifactRewardView : BaseView
             selectbtns[i] = GetChildComponent<Button>("base1", grid.GetChild(i));
             // A copy of i, so that each listener selects its own slot rather than the final loop
             // value.
-            int temp = i;
+            int slot = i;
             selectbtns[i].onClick.AddListener(() =>
             {
-                Select(temp);
+                Select(slot);
             });
             select[i] = GetChild("select", grid.GetChild(i), true);
             artifactName[i] = GetChildComponent<Text>("name", grid.GetChild(i));
