@@ -25,23 +25,23 @@ public class ExtraArtifactView : BaseView
     private GameObject admask;
 
     private int spaceEssence;
-    private int temporaryArtifactProgress;
-    private int temporaryArtifactDonateAd;
+    private int extraArtifactProgress;
+    private int extraArtifactDonateAd;
     /// <summary>
     /// Kept as a float so progress / limit gives a fraction rather than integer 0.
     /// </summary>
-    private float temporaryArtifactProgressLimit = 200;
+    private float extraArtifactProgressLimit = 200;
     /// <summary>
     /// The bar's pixel width. The marker's x runs from -955 at 0 progress to +955 when the bar is
     /// full.
     /// </summary>
-    private float temporaryArtifactProgressWidth = 1910;
+    private float extraArtifactProgressWidth = 1910;
     /// <summary>
     /// Progress needed to unlock each of the three relic slots. It must have as many entries as
     /// artifactFrame1.
     /// </summary>
-    private int[] temporaryArtifactProgressPoint = new int[] { 25, 100, 200 };
-    private int temporaryArtifactDonatePrice = 2000;
+    private int[] extraArtifactProgressPoint = new int[] { 25, 100, 200 };
+    private int extraArtifactDonatePrice = 2000;
 
 
     private void Awake()
@@ -80,74 +80,74 @@ public class ExtraArtifactView : BaseView
     protected override void OnInit()
     {
         spaceEssence = ES3.Load<int>("SpaceEssence");
-        temporaryArtifactProgress = ES3.Load<int>("ExtraArtifactProgress");
-        temporaryArtifactDonateAd = ES3.Load<int>("ExtraArtifactDonateAd");
+        extraArtifactProgress = ES3.Load<int>("ExtraArtifactProgress");
+        extraArtifactDonateAd = ES3.Load<int>("ExtraArtifactDonateAd");
 
         coin.text = spaceEssence.ToString();
-        slider.value = temporaryArtifactProgress / temporaryArtifactProgressLimit;
+        slider.value = extraArtifactProgress / extraArtifactProgressLimit;
         // Example: progress 100 gives 0.5, so x = -955 + 955 = 0, the centre. y stays fixed at
         // 150.
-        sliderfg.localPosition = new Vector3(-temporaryArtifactProgressWidth / 2 + temporaryArtifactProgressWidth * slider.value, 150);
+        sliderfg.localPosition = new Vector3(-extraArtifactProgressWidth / 2 + extraArtifactProgressWidth * slider.value, 150);
         for (int x = 0; x < progressImage.Length; x++)
         {
-            progressImage[x].color = temporaryArtifactProgress >= x * 25 ? UIConstants.Color_UI_ArtifactDonate_Text_Unlock : UIConstants.Color_UI_ArtifactDonate_Text_Lock;
-            progressText[x].color = temporaryArtifactProgress >= x * 25 ? UIConstants.Color_UI_ArtifactDonate_Text_Unlock : UIConstants.Color_UI_ArtifactDonate_Text_Lock;
+            progressImage[x].color = extraArtifactProgress >= x * 25 ? UIConstants.Color_UI_ArtifactDonate_Text_Unlock : UIConstants.Color_UI_ArtifactDonate_Text_Lock;
+            progressText[x].color = extraArtifactProgress >= x * 25 ? UIConstants.Color_UI_ArtifactDonate_Text_Unlock : UIConstants.Color_UI_ArtifactDonate_Text_Lock;
         }
 
-        donate.text = temporaryArtifactProgress.ToString();
+        donate.text = extraArtifactProgress.ToString();
         for (int x = 0; x < artifactFrame1.Length; x++)
         {
-            artifactFrame1[x].color = temporaryArtifactProgress >= temporaryArtifactProgressPoint[x] ? UIConstants.Color_UI_ArtifactDonate_Frame_Unlock : UIConstants.Color_UI_ArtifactDonate_Frame_Lock;
-            artifactFrame2[x].color = temporaryArtifactProgress >= temporaryArtifactProgressPoint[x] ? UIConstants.Color_UI_ArtifactDonate_Frame_Unlock : UIConstants.Color_UI_ArtifactDonate_Frame_Lock;
+            artifactFrame1[x].color = extraArtifactProgress >= extraArtifactProgressPoint[x] ? UIConstants.Color_UI_ArtifactDonate_Frame_Unlock : UIConstants.Color_UI_ArtifactDonate_Frame_Lock;
+            artifactFrame2[x].color = extraArtifactProgress >= extraArtifactProgressPoint[x] ? UIConstants.Color_UI_ArtifactDonate_Frame_Unlock : UIConstants.Color_UI_ArtifactDonate_Frame_Lock;
         }
 
         // The donate and ad buttons hide once the bar reaches 200. The literal 200 matches
-        // temporaryArtifactProgressLimit.
-        donatebtn.gameObject.SetActive(temporaryArtifactProgress < 200);
-        donatePrice.color = spaceEssence >= temporaryArtifactDonatePrice ? UIConstants.Color_UI_SpaceEssence_Enough : UIConstants.Color_UI_SpaceEssence_NotEnough;
-        adbtn.gameObject.SetActive(temporaryArtifactProgress < 200);
+        // extraArtifactProgressLimit.
+        donatebtn.gameObject.SetActive(extraArtifactProgress < 200);
+        donatePrice.color = spaceEssence >= extraArtifactDonatePrice ? UIConstants.Color_UI_SpaceEssence_Enough : UIConstants.Color_UI_SpaceEssence_NotEnough;
+        adbtn.gameObject.SetActive(extraArtifactProgress < 200);
         // The red dot shows while today's ad is still unused. It compares only the day-of-year
         // number.
-        redpoint.gameObject.SetActive(temporaryArtifactDonateAd != DateTime.Now.DayOfYear);
+        redpoint.gameObject.SetActive(extraArtifactDonateAd != DateTime.Now.DayOfYear);
         // The mask covers the ad button once today's ad has been used, but only while the bar is
         // not yet full.
-        admask.gameObject.SetActive(temporaryArtifactProgress < 200&&temporaryArtifactDonateAd == DateTime.Now.DayOfYear);
+        admask.gameObject.SetActive(extraArtifactProgress < 200&&extraArtifactDonateAd == DateTime.Now.DayOfYear);
     }
 
     private void Donate()
     {
         SoundManager.Instance.PlaySound(Audio_Type_Enum.Audio_Type_UI_Click);
         // Returns early when the bar is full, so no currency is spent for nothing.
-        if (temporaryArtifactProgress >= temporaryArtifactProgressLimit)
+        if (extraArtifactProgress >= extraArtifactProgressLimit)
             return;
-        if (spaceEssence >= temporaryArtifactDonatePrice)
+        if (spaceEssence >= extraArtifactDonatePrice)
         {
-            spaceEssence -= temporaryArtifactDonatePrice;
+            spaceEssence -= extraArtifactDonatePrice;
             ES3.Save<int>("SpaceEssence", spaceEssence);
             // Clamped so a donation near the end stops at 200. From 195 it stops at 200, not 205.
-            temporaryArtifactProgress = (int)Mathf.Clamp(temporaryArtifactProgress + 10, 0, temporaryArtifactProgressLimit);
-            ES3.Save<int>("ExtraArtifactProgress", temporaryArtifactProgress);
+            extraArtifactProgress = (int)Mathf.Clamp(extraArtifactProgress + 10, 0, extraArtifactProgressLimit);
+            ES3.Save<int>("ExtraArtifactProgress", extraArtifactProgress);
 
             coin.text = spaceEssence.ToString();
-            slider.value = temporaryArtifactProgress / temporaryArtifactProgressLimit;
-            sliderfg.localPosition = new Vector3(-temporaryArtifactProgressWidth / 2 + temporaryArtifactProgressWidth * slider.value, 150);
+            slider.value = extraArtifactProgress / extraArtifactProgressLimit;
+            sliderfg.localPosition = new Vector3(-extraArtifactProgressWidth / 2 + extraArtifactProgressWidth * slider.value, 150);
             for (int x = 0; x < progressImage.Length; x++)
             {
-                progressImage[x].color = temporaryArtifactProgress >= x * 25 ? UIConstants.Color_UI_ArtifactDonate_Text_Unlock : UIConstants.Color_UI_ArtifactDonate_Text_Lock;
-                progressText[x].color = temporaryArtifactProgress >= x * 25 ? UIConstants.Color_UI_ArtifactDonate_Text_Unlock : UIConstants.Color_UI_ArtifactDonate_Text_Lock;
+                progressImage[x].color = extraArtifactProgress >= x * 25 ? UIConstants.Color_UI_ArtifactDonate_Text_Unlock : UIConstants.Color_UI_ArtifactDonate_Text_Lock;
+                progressText[x].color = extraArtifactProgress >= x * 25 ? UIConstants.Color_UI_ArtifactDonate_Text_Unlock : UIConstants.Color_UI_ArtifactDonate_Text_Lock;
             }
 
-            donate.text = temporaryArtifactProgress.ToString();
+            donate.text = extraArtifactProgress.ToString();
             for (int x = 0; x < artifactFrame1.Length; x++)
             {
-                artifactFrame1[x].color = temporaryArtifactProgress >= temporaryArtifactProgressPoint[x] ? UIConstants.Color_UI_ArtifactDonate_Frame_Unlock : UIConstants.Color_UI_ArtifactDonate_Frame_Lock;
-                artifactFrame2[x].color = temporaryArtifactProgress >= temporaryArtifactProgressPoint[x] ? UIConstants.Color_UI_ArtifactDonate_Frame_Unlock : UIConstants.Color_UI_ArtifactDonate_Frame_Lock;
+                artifactFrame1[x].color = extraArtifactProgress >= extraArtifactProgressPoint[x] ? UIConstants.Color_UI_ArtifactDonate_Frame_Unlock : UIConstants.Color_UI_ArtifactDonate_Frame_Lock;
+                artifactFrame2[x].color = extraArtifactProgress >= extraArtifactProgressPoint[x] ? UIConstants.Color_UI_ArtifactDonate_Frame_Unlock : UIConstants.Color_UI_ArtifactDonate_Frame_Lock;
             }
 
-            donatebtn.gameObject.SetActive(temporaryArtifactProgress < 200);
-            donatePrice.color = spaceEssence >= temporaryArtifactDonatePrice ? UIConstants.Color_UI_SpaceEssence_Enough : UIConstants.Color_UI_SpaceEssence_NotEnough;
-            adbtn.gameObject.SetActive(temporaryArtifactProgress < 200);
-            admask.gameObject.SetActive(temporaryArtifactProgress < 200 && temporaryArtifactDonateAd == DateTime.Now.DayOfYear);
+            donatebtn.gameObject.SetActive(extraArtifactProgress < 200);
+            donatePrice.color = spaceEssence >= extraArtifactDonatePrice ? UIConstants.Color_UI_SpaceEssence_Enough : UIConstants.Color_UI_SpaceEssence_NotEnough;
+            adbtn.gameObject.SetActive(extraArtifactProgress < 200);
+            admask.gameObject.SetActive(extraArtifactProgress < 200 && extraArtifactDonateAd == DateTime.Now.DayOfYear);
 
             // Tells other views the new balance, since only this screen's own coin label is
             // updated here.
@@ -158,41 +158,41 @@ public class ExtraArtifactView : BaseView
     private void Ad()
     {
         SoundManager.Instance.PlaySound(Audio_Type_Enum.Audio_Type_UI_Click);
-        if (temporaryArtifactProgress >= temporaryArtifactProgressLimit)
+        if (extraArtifactProgress >= extraArtifactProgressLimit)
             return;
         // Allows one ad per calendar day. The saved day-of-year is checked before the video is
         // played.
-        if (temporaryArtifactDonateAd == DateTime.Now.DayOfYear)
+        if (extraArtifactDonateAd == DateTime.Now.DayOfYear)
             return;
 
         AdManager.Get().PlayRewardVideo(() =>
         {
             // The reward, the save and the day stamp all happen only when the video completes. An
             // aborted ad leaves today's ad still available.
-            temporaryArtifactProgress = (int)Mathf.Clamp(temporaryArtifactProgress + 12, 0, temporaryArtifactProgressLimit);
-            ES3.Save<int>("ExtraArtifactProgress", temporaryArtifactProgress);
-            temporaryArtifactDonateAd = DateTime.Now.DayOfYear;
-            ES3.Save<int>("ExtraArtifactDonateAd", temporaryArtifactDonateAd);
+            extraArtifactProgress = (int)Mathf.Clamp(extraArtifactProgress + 12, 0, extraArtifactProgressLimit);
+            ES3.Save<int>("ExtraArtifactProgress", extraArtifactProgress);
+            extraArtifactDonateAd = DateTime.Now.DayOfYear;
+            ES3.Save<int>("ExtraArtifactDonateAd", extraArtifactDonateAd);
 
-            slider.value = temporaryArtifactProgress / temporaryArtifactProgressLimit;
-            sliderfg.localPosition = new Vector3(-temporaryArtifactProgressWidth / 2 + temporaryArtifactProgressWidth * slider.value, 150);
+            slider.value = extraArtifactProgress / extraArtifactProgressLimit;
+            sliderfg.localPosition = new Vector3(-extraArtifactProgressWidth / 2 + extraArtifactProgressWidth * slider.value, 150);
             for (int x = 0; x < progressImage.Length; x++)
             {
-                progressImage[x].color = temporaryArtifactProgress >= x * 25 ? UIConstants.Color_UI_ArtifactDonate_Text_Unlock : UIConstants.Color_UI_ArtifactDonate_Text_Lock;
-                progressText[x].color = temporaryArtifactProgress >= x * 25 ? UIConstants.Color_UI_ArtifactDonate_Text_Unlock : UIConstants.Color_UI_ArtifactDonate_Text_Lock;
+                progressImage[x].color = extraArtifactProgress >= x * 25 ? UIConstants.Color_UI_ArtifactDonate_Text_Unlock : UIConstants.Color_UI_ArtifactDonate_Text_Lock;
+                progressText[x].color = extraArtifactProgress >= x * 25 ? UIConstants.Color_UI_ArtifactDonate_Text_Unlock : UIConstants.Color_UI_ArtifactDonate_Text_Lock;
             }
 
-            donate.text = temporaryArtifactProgress.ToString();
+            donate.text = extraArtifactProgress.ToString();
             for (int x = 0; x < artifactFrame1.Length; x++)
             {
-                artifactFrame1[x].color = temporaryArtifactProgress >= temporaryArtifactProgressPoint[x] ? UIConstants.Color_UI_ArtifactDonate_Frame_Unlock : UIConstants.Color_UI_ArtifactDonate_Frame_Lock;
-                artifactFrame2[x].color = temporaryArtifactProgress >= temporaryArtifactProgressPoint[x] ? UIConstants.Color_UI_ArtifactDonate_Frame_Unlock : UIConstants.Color_UI_ArtifactDonate_Frame_Lock;
+                artifactFrame1[x].color = extraArtifactProgress >= extraArtifactProgressPoint[x] ? UIConstants.Color_UI_ArtifactDonate_Frame_Unlock : UIConstants.Color_UI_ArtifactDonate_Frame_Lock;
+                artifactFrame2[x].color = extraArtifactProgress >= extraArtifactProgressPoint[x] ? UIConstants.Color_UI_ArtifactDonate_Frame_Unlock : UIConstants.Color_UI_ArtifactDonate_Frame_Lock;
             }
 
-            donatebtn.gameObject.SetActive(temporaryArtifactProgress < 200);
-            adbtn.gameObject.SetActive(temporaryArtifactProgress < 200);
-            redpoint.gameObject.SetActive(temporaryArtifactDonateAd != DateTime.Now.DayOfYear);
-            admask.gameObject.SetActive(temporaryArtifactProgress < 200 && temporaryArtifactDonateAd == DateTime.Now.DayOfYear);
+            donatebtn.gameObject.SetActive(extraArtifactProgress < 200);
+            adbtn.gameObject.SetActive(extraArtifactProgress < 200);
+            redpoint.gameObject.SetActive(extraArtifactDonateAd != DateTime.Now.DayOfYear);
+            admask.gameObject.SetActive(extraArtifactProgress < 200 && extraArtifactDonateAd == DateTime.Now.DayOfYear);
         });
     }
 
