@@ -101,17 +101,16 @@ public class ExtraArtifactView : BaseView
             artifactFrame2[x].color = extraArtifactProgress >= extraArtifactProgressPoint[x] ? UIConstants.Color_UI_ArtifactDonate_Frame_Unlock : UIConstants.Color_UI_ArtifactDonate_Frame_Lock;
         }
 
-        // The donate and ad buttons hide once the bar reaches 200. The literal 200 matches
-        // extraArtifactProgressLimit.
-        donatebtn.gameObject.SetActive(extraArtifactProgress < 200);
+        // The donate and ad buttons hide once the bar reaches extraArtifactProgressLimit.
+        donatebtn.gameObject.SetActive(extraArtifactProgress < extraArtifactProgressLimit);
         donatePrice.color = spaceEssence >= extraArtifactDonatePrice ? UIConstants.Color_UI_SpaceEssence_Enough : UIConstants.Color_UI_SpaceEssence_NotEnough;
-        adbtn.gameObject.SetActive(extraArtifactProgress < 200);
+        adbtn.gameObject.SetActive(extraArtifactProgress < extraArtifactProgressLimit);
         // The red dot shows while today's ad is still unused. It compares only the day-of-year
         // number.
         redpoint.gameObject.SetActive(extraArtifactDonateAd != DateTime.Now.DayOfYear);
         // The mask covers the ad button once today's ad has been used, but only while the bar is
         // not yet full.
-        admask.gameObject.SetActive(extraArtifactProgress < 200&&extraArtifactDonateAd == DateTime.Now.DayOfYear);
+        admask.gameObject.SetActive(extraArtifactProgress < extraArtifactProgressLimit&&extraArtifactDonateAd == DateTime.Now.DayOfYear);
     }
 
     private void Donate()
@@ -144,10 +143,10 @@ public class ExtraArtifactView : BaseView
                 artifactFrame2[x].color = extraArtifactProgress >= extraArtifactProgressPoint[x] ? UIConstants.Color_UI_ArtifactDonate_Frame_Unlock : UIConstants.Color_UI_ArtifactDonate_Frame_Lock;
             }
 
-            donatebtn.gameObject.SetActive(extraArtifactProgress < 200);
+            donatebtn.gameObject.SetActive(extraArtifactProgress < extraArtifactProgressLimit);
             donatePrice.color = spaceEssence >= extraArtifactDonatePrice ? UIConstants.Color_UI_SpaceEssence_Enough : UIConstants.Color_UI_SpaceEssence_NotEnough;
-            adbtn.gameObject.SetActive(extraArtifactProgress < 200);
-            admask.gameObject.SetActive(extraArtifactProgress < 200 && extraArtifactDonateAd == DateTime.Now.DayOfYear);
+            adbtn.gameObject.SetActive(extraArtifactProgress < extraArtifactProgressLimit);
+            admask.gameObject.SetActive(extraArtifactProgress < extraArtifactProgressLimit && extraArtifactDonateAd == DateTime.Now.DayOfYear);
 
             // Tells other views the new balance, since only this screen's own coin label is
             // updated here.
@@ -189,10 +188,10 @@ public class ExtraArtifactView : BaseView
                 artifactFrame2[x].color = extraArtifactProgress >= extraArtifactProgressPoint[x] ? UIConstants.Color_UI_ArtifactDonate_Frame_Unlock : UIConstants.Color_UI_ArtifactDonate_Frame_Lock;
             }
 
-            donatebtn.gameObject.SetActive(extraArtifactProgress < 200);
-            adbtn.gameObject.SetActive(extraArtifactProgress < 200);
+            donatebtn.gameObject.SetActive(extraArtifactProgress < extraArtifactProgressLimit);
+            adbtn.gameObject.SetActive(extraArtifactProgress < extraArtifactProgressLimit);
             redpoint.gameObject.SetActive(extraArtifactDonateAd != DateTime.Now.DayOfYear);
-            admask.gameObject.SetActive(extraArtifactProgress < 200 && extraArtifactDonateAd == DateTime.Now.DayOfYear);
+            admask.gameObject.SetActive(extraArtifactProgress < extraArtifactProgressLimit && extraArtifactDonateAd == DateTime.Now.DayOfYear);
         });
     }
 
