@@ -100,17 +100,17 @@ public class PropShop : MonoBehaviour, MMEventListener<MMGameEvent>
 
         // Draws four distinct values from 0 to 5, removing each pick from the pool so no good
         // appears in two slots.
-        List<int> temp = new List<int> { 0, 1, 2, 3, 4, 5 };
-        List<int> list = new List<int>();
-        while (list.Count < 4)
+        List<int> remaining = new List<int> { 0, 1, 2, 3, 4, 5 };
+        List<int> picks = new List<int>();
+        while (picks.Count < 4)
         {
-            int num = temp[Random.Range(0, temp.Count)];
-            list.Add(num);
-            temp.Remove(num);
+            int pick = remaining[Random.Range(0, remaining.Count)];
+            picks.Add(pick);
+            remaining.Remove(pick);
         }
-        for (int i = 0; i < list.Count; i++)
+        for (int i = 0; i < picks.Count; i++)
         {
-            int value = list[i];
+            int value = picks[i];
             switch (value)
             {
                 case 0:
