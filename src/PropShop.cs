@@ -110,8 +110,7 @@ public class PropShop : MonoBehaviour, MMEventListener<MMGameEvent>
         }
         for (int i = 0; i < picks.Count; i++)
         {
-            int value = picks[i];
-            switch (value)
+            switch (picks[i])
             {
                 case 0:
                     item[i] = LevelManager.Instance.GamePool.Spawn(LevelManager.Instance.AidPrefabs[0], itemRoot[i]);
@@ -214,8 +213,7 @@ public class PropShop : MonoBehaviour, MMEventListener<MMGameEvent>
 
     public void OnMMEvent(MMGameEvent gameEvent)
     {
-        string gameEventEventName = gameEvent.EventName;
-        switch (gameEventEventName)
+        switch (gameEvent.EventName)
         {
             case "PickUp":
                 // PickUp buys only while something is inside the trigger.
