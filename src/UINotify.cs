@@ -16,12 +16,12 @@ public class UINotify : Singleton<UINotify>
         {
             m_observersDic.Add(name, new List<BaseViewAction>());
         }
-        List<BaseViewAction> l = m_observersDic[name];
+        List<BaseViewAction> observers = m_observersDic[name];
         // A second registration of the same observer is ignored, so each observer gets each
         // notification once.
-        if (!l.Contains(observer))
+        if (!observers.Contains(observer))
         {
-            l.Add(observer);
+            observers.Add(observer);
         }
     }
 
@@ -47,19 +47,19 @@ public class UINotify : Singleton<UINotify>
 
     private void SendNotification(NotificationData data)
     {
-        List<BaseViewAction> l = null;
+        List<BaseViewAction> observers = null;
         if (m_observersDic.ContainsKey(data.Name))
         {
             // A copy, so an observer that registers or removes one while handling this doesn't
             // change who gets it.
-            l = new List<BaseViewAction>(m_observersDic[data.Name]);
+            observers = new List<BaseViewAction>(m_observersDic[data.Name]);
         }
-        if (l != null)
+        if (observers != null)
         {
             // Observers are called in the order they registered.
-            for (int i = 0; i < l.Count; i++)
+            for (int i = 0; i < observers.Count; i++)
             {
-                l[i].HandleNotification(data);
+                observers[i].HandleNotification(data);
             }
         }
     }
@@ -70,13 +70,13 @@ public class UINotify : Singleton<UINotify>
         {
             return;
         }
-        List<BaseViewAction> l = m_observersDic[name];
-        if (l.Contains(observer))
+        List<BaseViewAction> observers = m_observersDic[name];
+        if (observers.Contains(observer))
         {
-            l.Remove(observer);
+            observers.Remove(observer);
             // Empty lists are dropped, so the dictionary only holds events that still have
             // observers.
-            if (l.Count == 0)
+            if (observers.Count == 0)
             {
                 m_observersDic.Remove(name);
             }
