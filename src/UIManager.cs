@@ -103,7 +103,7 @@ public class UIManager : Singleton<UIManager> {
             {
                 if (_allViewPrefabPool.ContainsKey(prefabName))
                 {
-                    viewObj = GameObject.Instantiate(_allViewPrefabPool[prefabName]) as GameObject;
+                    viewObj = GameObject.Instantiate(_allViewPrefabPool[prefabName]);
                     // Each copy takes its own loader id from a shared counter.
                     loaderId = BundleLoadManager.index++;
                 }
