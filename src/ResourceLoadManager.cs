@@ -65,8 +65,7 @@ public class ResourceLoadManager : Singleton<ResourceLoadManager>
         {
             // Shader.Find can return null. A null result is cached too, so later calls will not
             // search again.
-            var shader = Shader.Find(shaderName);
-            ShaderCacheMap.Add(shaderName, shader);
+            ShaderCacheMap.Add(shaderName, Shader.Find(shaderName));
         }
 
         return ShaderCacheMap[shaderName];
