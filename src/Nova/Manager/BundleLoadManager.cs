@@ -1,4 +1,4 @@
-// The studio framework's loader: loads from Resources (there are no asset bundles here), gives each load an id, and releases it.
+// The studio framework's loader: loads from Resources, gives each load an id, and releases it.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -16,7 +16,7 @@ namespace Nova.Manager
         }
 
         // A prefab comes back as a new instance named like the asset; other assets come back as
-        // loaded. fromResources picks the source in the original; both read Resources here.
+        // loaded. fromResources is not read: every load comes from Resources.
         public LoadData Load(string path, bool fromResources)
         {
             Object asset = Resources.Load(path);
