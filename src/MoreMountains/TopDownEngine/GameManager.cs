@@ -74,7 +74,7 @@ namespace MoreMountains.TopDownEngine
             // both values.
             if (ES3.Load<int>("FreeSpaceEssenceDay") == -1 || ES3.Load<int>("FreeSpaceEssenceDay") != DateTime.Now.DayOfYear)
             {
-                FreeSpaceEssenceTimes = 3;
+                FreeSpaceEssenceTimes = GameConstants.Free_SpaceEssence_Times;
                 ES3.Save<int>("FreeSpaceEssenceDay",DateTime.Now.DayOfYear);
                 ES3.Save<int>("FreeSpaceEssenceTimes",FreeSpaceEssenceTimes);
             }

@@ -303,7 +303,7 @@ namespace MoreMountains.TopDownEngine
 		{
 			// An elite is worth 2 coin value and a normal enemy 1, split the same way as
 			// SpawnCoinReward.
-			int _count = isElite ? 2 : 1;
+			int _count = isElite ? GameConstants.Reward_Coin_EliteEnemy : GameConstants.Reward_Coin_Enemy;
 			int[] _result = new int[4];
 			_result[3] = _count / GameConstants.Coin_Values[3];
 			_count -= GameConstants.Coin_Values[3] * _result[3];
@@ -326,7 +326,7 @@ namespace MoreMountains.TopDownEngine
 				}
 			}
 			// Spawn 30% Ammo
-			if (UnityEngine.Random.Range(0, 100) < 30)
+			if (UnityEngine.Random.Range(0, 100) < GameConstants.DropRatio_Ammo)
 			{
 				// Enemy and boss drops use AmmoPrefab[1] and challenge rooms use index 0, so the
 				// array needs at least two entries.
@@ -340,7 +340,7 @@ namespace MoreMountains.TopDownEngine
 			}
 			// The integer roll is 0 to 99, and only 0, 1 and 2 are below 2.5, so keys drop 3 times
 			// in 100.
-			if (UnityEngine.Random.Range(0, 100) < 2.5f)
+			if (UnityEngine.Random.Range(0, 100) < GameConstants.DropRatio_Key)
 			{
 				var _tempGameObject = GamePool.Spawn(KeyPrefab);
 				var _tempVector3 = UnityEngine.Random.insideUnitSphere;
