@@ -229,72 +229,72 @@ namespace MoreMountains.TopDownEngine
 		    
 			// Each carried weapon's flag is cleared once read, so it appears on this spawn only.
 			// Slot 0 at level 3 loads "Data/data_weapon_08_03", since "00" pads to two digits.
-			List<string> _temp = new List<string>();
+			List<string> _weaponPaths = new List<string>();
 			if (ES3.Load<bool>(Datas.TemporaryWeaponActived[0]))
 			{
-				_temp.Add("Data/" + "data_weapon_" + "08_" + ES3.Load<int>(Datas.TemporaryWeaponLv[0]).ToString("00"));
+				_weaponPaths.Add("Data/" + "data_weapon_" + "08_" + ES3.Load<int>(Datas.TemporaryWeaponLv[0]).ToString("00"));
 				ES3.Save<bool>(Datas.TemporaryWeaponActived[0], false);
 			}
 			if (ES3.Load<bool>(Datas.TemporaryWeaponActived[1]))
 			{
-				_temp.Add("Data/" + "data_weapon_" + "10_" + ES3.Load<int>(Datas.TemporaryWeaponLv[1]).ToString("00"));
+				_weaponPaths.Add("Data/" + "data_weapon_" + "10_" + ES3.Load<int>(Datas.TemporaryWeaponLv[1]).ToString("00"));
 				ES3.Save<bool>(Datas.TemporaryWeaponActived[1], false);
 			}
 			if (ES3.Load<bool>(Datas.TemporaryWeaponActived[2]))
 			{
-				_temp.Add("Data/" + "data_weapon_" + "04_" + ES3.Load<int>(Datas.TemporaryWeaponLv[2]).ToString("00"));
+				_weaponPaths.Add("Data/" + "data_weapon_" + "04_" + ES3.Load<int>(Datas.TemporaryWeaponLv[2]).ToString("00"));
 				ES3.Save<bool>(Datas.TemporaryWeaponActived[2], false);
 			}
 			// The weapons are laid out 2 units below the player. One sits centered, two sit at
 			// ±1.5 in x, and three sit at -3, 0 and +3.
-			switch (_temp.Count)
+			switch (_weaponPaths.Count)
 			{
 				case 1:
-					Instantiate(Resources.Load<InventoryWeapon>(_temp[0]).Prefab, Players[0].transform.position - Vector3.up * 2f, Quaternion.identity);
+					Instantiate(Resources.Load<InventoryWeapon>(_weaponPaths[0]).Prefab, Players[0].transform.position - Vector3.up * 2f, Quaternion.identity);
 					break;
 				case 2:
-					Instantiate(Resources.Load<InventoryWeapon>(_temp[0]).Prefab, Players[0].transform.position - Vector3.up * 2f - Vector3.right * 1.5f, Quaternion.identity);
-					Instantiate(Resources.Load<InventoryWeapon>(_temp[1]).Prefab, Players[0].transform.position - Vector3.up * 2f + Vector3.right * 1.5f, Quaternion.identity);
+					Instantiate(Resources.Load<InventoryWeapon>(_weaponPaths[0]).Prefab, Players[0].transform.position - Vector3.up * 2f - Vector3.right * 1.5f, Quaternion.identity);
+					Instantiate(Resources.Load<InventoryWeapon>(_weaponPaths[1]).Prefab, Players[0].transform.position - Vector3.up * 2f + Vector3.right * 1.5f, Quaternion.identity);
 					break;
 				case 3:
-					Instantiate(Resources.Load<InventoryWeapon>(_temp[0]).Prefab, Players[0].transform.position - Vector3.up * 2f - Vector3.right * 3f, Quaternion.identity);
-					Instantiate(Resources.Load<InventoryWeapon>(_temp[1]).Prefab, Players[0].transform.position - Vector3.up * 2f, Quaternion.identity);
-					Instantiate(Resources.Load<InventoryWeapon>(_temp[2]).Prefab, Players[0].transform.position - Vector3.up * 2f + Vector3.right * 3f, Quaternion.identity);
+					Instantiate(Resources.Load<InventoryWeapon>(_weaponPaths[0]).Prefab, Players[0].transform.position - Vector3.up * 2f - Vector3.right * 3f, Quaternion.identity);
+					Instantiate(Resources.Load<InventoryWeapon>(_weaponPaths[1]).Prefab, Players[0].transform.position - Vector3.up * 2f, Quaternion.identity);
+					Instantiate(Resources.Load<InventoryWeapon>(_weaponPaths[2]).Prefab, Players[0].transform.position - Vector3.up * 2f + Vector3.right * 3f, Quaternion.identity);
 					break;
 				default:
 					break;
 			}
 	    }
 		
-		public virtual void SpawnCoinReward(int count, Vector3 pos)
+		public virtual void SpawnCoinReward(int value, Vector3 pos)
 		{
 			// This splits the value greedily from the largest denomination (index 3) down to index
 			// 0, and any remainder below Coin_Values[0] is dropped. With denominations 1, 5, 10
 			// and 50, a value of 67 gives 1×50, 1×10, 1×5 and 2×1. CoinPrefabs[i] must match
 			// Coin_Values[i].
-			int[] _count = new int[4];
-			_count[3] = count / GameConstants.Coin_Values[3];
-			count -= GameConstants.Coin_Values[3] * _count[3];
-			_count[2] = count / GameConstants.Coin_Values[2];
-			count -= GameConstants.Coin_Values[2] * _count[2];
-			_count[1] = count / GameConstants.Coin_Values[1];
-			count -= GameConstants.Coin_Values[1] * _count[1];
-			_count[0] = count / GameConstants.Coin_Values[0];
-			for (int i = 0; i < _count.Length; i++)
+			int[] _coinCounts = new int[4];
+			_coinCounts[3] = value / GameConstants.Coin_Values[3];
+			value -= GameConstants.Coin_Values[3] * _coinCounts[3];
+			_coinCounts[2] = value / GameConstants.Coin_Values[2];
+			value -= GameConstants.Coin_Values[2] * _coinCounts[2];
+			_coinCounts[1] = value / GameConstants.Coin_Values[1];
+			value -= GameConstants.Coin_Values[1] * _coinCounts[1];
+			_coinCounts[0] = value / GameConstants.Coin_Values[0];
+			for (int i = 0; i < _coinCounts.Length; i++)
 			{
-				for (int j = 0; j < _count[i]; j++)
+				for (int j = 0; j < _coinCounts[i]; j++)
 				{
-					var _tempGameObject = GamePool.Spawn(CoinPrefabs[i]);
+					var _coin = GamePool.Spawn(CoinPrefabs[i]);
 					// The offset is a random unit direction, scaled per axis by a random amount
 					// between the min and max drop distances, with y forced non-negative so drops
 					// land at or above pos. Direction (0.6,-0.8,0) scaled by (2.5,2.2,0) gives
 					// (1.5,1.76,0).
-					var _tempVector3 = UnityEngine.Random.insideUnitSphere;
-					_tempVector3.Normalize();
-					var _tempVector31 = MMMaths.RandomVector3(PrefabDropMinDistance, PrefabDropMaxDistance);
-					_tempVector3 = Vector3.Scale(_tempVector3, _tempVector31);
-					_tempVector3.y = Mathf.Abs(_tempVector3.y);
-					_tempGameObject.position = pos + _tempVector3;
+					var _offset = UnityEngine.Random.insideUnitSphere;
+					_offset.Normalize();
+					var _distance = MMMaths.RandomVector3(PrefabDropMinDistance, PrefabDropMaxDistance);
+					_offset = Vector3.Scale(_offset, _distance);
+					_offset.y = Mathf.Abs(_offset.y);
+					_coin.position = pos + _offset;
 				}
 			}
 		}
@@ -303,26 +303,26 @@ namespace MoreMountains.TopDownEngine
 		{
 			// An elite is worth 2 coin value and a normal enemy 1, split the same way as
 			// SpawnCoinReward.
-			int _count = isElite ? GameConstants.Reward_Coin_EliteEnemy : GameConstants.Reward_Coin_Enemy;
-			int[] _result = new int[4];
-			_result[3] = _count / GameConstants.Coin_Values[3];
-			_count -= GameConstants.Coin_Values[3] * _result[3];
-			_result[2] = _count / GameConstants.Coin_Values[2];
-			_count -= GameConstants.Coin_Values[2] * _result[2];
-			_result[1] = _count / GameConstants.Coin_Values[1];
-			_count -= GameConstants.Coin_Values[1] * _result[1];
-			_result[0] = _count / GameConstants.Coin_Values[0];
-			for (int i = 0; i < _result.Length; i++)
+			int _value = isElite ? GameConstants.Reward_Coin_EliteEnemy : GameConstants.Reward_Coin_Enemy;
+			int[] _coinCounts = new int[4];
+			_coinCounts[3] = _value / GameConstants.Coin_Values[3];
+			_value -= GameConstants.Coin_Values[3] * _coinCounts[3];
+			_coinCounts[2] = _value / GameConstants.Coin_Values[2];
+			_value -= GameConstants.Coin_Values[2] * _coinCounts[2];
+			_coinCounts[1] = _value / GameConstants.Coin_Values[1];
+			_value -= GameConstants.Coin_Values[1] * _coinCounts[1];
+			_coinCounts[0] = _value / GameConstants.Coin_Values[0];
+			for (int i = 0; i < _coinCounts.Length; i++)
 			{
-				for (int j = 0; j < _result[i]; j++)
+				for (int j = 0; j < _coinCounts[i]; j++)
 				{
-					var _tempGameObject = GamePool.Spawn(CoinPrefabs[i]);
-					var _tempVector3 = UnityEngine.Random.insideUnitSphere;
-					_tempVector3.Normalize();
-					var _tempVector31 = MMMaths.RandomVector3(PrefabDropMinDistance, PrefabDropMaxDistance);
-					_tempVector3 = Vector3.Scale(_tempVector3, _tempVector31);
-					_tempVector3.y = Mathf.Abs(_tempVector3.y);
-					_tempGameObject.position = pos + _tempVector3;
+					var _coin = GamePool.Spawn(CoinPrefabs[i]);
+					var _offset = UnityEngine.Random.insideUnitSphere;
+					_offset.Normalize();
+					var _distance = MMMaths.RandomVector3(PrefabDropMinDistance, PrefabDropMaxDistance);
+					_offset = Vector3.Scale(_offset, _distance);
+					_offset.y = Mathf.Abs(_offset.y);
+					_coin.position = pos + _offset;
 				}
 			}
 			// Spawn 30% Ammo
@@ -330,25 +330,25 @@ namespace MoreMountains.TopDownEngine
 			{
 				// Enemy and boss drops use AmmoPrefab[1] and challenge rooms use index 0, so the
 				// array needs at least two entries.
-				var _tempGameObject = GamePool.Spawn(AmmoPrefab[1]);
-				var _tempVector3 = UnityEngine.Random.insideUnitSphere;
-				_tempVector3.Normalize();
-				var _tempVector31 = MMMaths.RandomVector3(PrefabDropMinDistance, PrefabDropMaxDistance);
-				_tempVector3 = Vector3.Scale(_tempVector3, _tempVector31);
-				_tempVector3.y = Mathf.Abs(_tempVector3.y);
-				_tempGameObject.position = pos + _tempVector3;
+				var _ammo = GamePool.Spawn(AmmoPrefab[1]);
+				var _offset = UnityEngine.Random.insideUnitSphere;
+				_offset.Normalize();
+				var _distance = MMMaths.RandomVector3(PrefabDropMinDistance, PrefabDropMaxDistance);
+				_offset = Vector3.Scale(_offset, _distance);
+				_offset.y = Mathf.Abs(_offset.y);
+				_ammo.position = pos + _offset;
 			}
 			// The integer roll is 0 to 99, and only 0, 1 and 2 are below 2.5, so keys drop 3 times
 			// in 100.
 			if (UnityEngine.Random.Range(0, 100) < GameConstants.DropRatio_Key)
 			{
-				var _tempGameObject = GamePool.Spawn(KeyPrefab);
-				var _tempVector3 = UnityEngine.Random.insideUnitSphere;
-				_tempVector3.Normalize();
-				var _tempVector31 = MMMaths.RandomVector3(PrefabDropMinDistance, PrefabDropMaxDistance);
-				_tempVector3 = Vector3.Scale(_tempVector3, _tempVector31);
-				_tempVector3.y = Mathf.Abs(_tempVector3.y);
-				_tempGameObject.position = pos + _tempVector3;
+				var _key = GamePool.Spawn(KeyPrefab);
+				var _offset = UnityEngine.Random.insideUnitSphere;
+				_offset.Normalize();
+				var _distance = MMMaths.RandomVector3(PrefabDropMinDistance, PrefabDropMaxDistance);
+				_offset = Vector3.Scale(_offset, _distance);
+				_offset.y = Mathf.Abs(_offset.y);
+				_key.position = pos + _offset;
 			}
 		}
 
@@ -367,31 +367,31 @@ namespace MoreMountains.TopDownEngine
 		{
 			// The roll is 0 to 99. 0–19 gives two aids, 20–39 gives coins, 40–59 gives two of
 			// AmmoPrefab[0], 60–79 gives two keys, and 80–99 gives a weapon.
-			int _val = UnityEngine.Random.Range(0, 100);
+			int _roll = UnityEngine.Random.Range(0, 100);
 			List<Transform> _rewards = new List<Transform>();
-			if (_val < 20)
+			if (_roll < 20)
 			{
 				_rewards.Add(GamePool.Spawn(AidPrefabs[0]));
 				_rewards.Add(GamePool.Spawn(AidPrefabs[0]));
 			}
-			else if (_val < 40)
+			else if (_roll < 40)
 			{
 				// These are counts per denomination index 0 to 3, not a total value.
-				int[] _count = new int[] { 2, 0, 1, 4 };
-				for (int i = 0; i < _count.Length; i++)
+				int[] _coinCounts = new int[] { 2, 0, 1, 4 };
+				for (int i = 0; i < _coinCounts.Length; i++)
 				{
-					for (int j = 0; j < _count[i]; j++)
+					for (int j = 0; j < _coinCounts[i]; j++)
 					{
 						_rewards.Add(GamePool.Spawn(CoinPrefabs[i]));
 					}
 				}
 			}
-			else if (_val < 60)
+			else if (_roll < 60)
 			{
 				_rewards.Add(GamePool.Spawn(AmmoPrefab[0]));
 				_rewards.Add(GamePool.Spawn(AmmoPrefab[0]));
 			}
-			else if (_val < 80)
+			else if (_roll < 80)
 			{
 				_rewards.Add(GamePool.Spawn(KeyPrefab));
 				_rewards.Add(GamePool.Spawn(KeyPrefab));
@@ -406,12 +406,12 @@ namespace MoreMountains.TopDownEngine
 			{
 				for (int i = 0; i < _rewards.Count; i++)
 				{
-					var _tempVector3 = UnityEngine.Random.insideUnitSphere;
-					_tempVector3.Normalize();
-					var _tempVector31 = MMMaths.RandomVector3(PrefabDropMinDistance, PrefabDropMaxDistance);
-					_tempVector3 = Vector3.Scale(_tempVector3, _tempVector31);
-					_tempVector3.y = Mathf.Abs(_tempVector3.y);
-					_rewards[i].position = pos + _tempVector3;
+					var _offset = UnityEngine.Random.insideUnitSphere;
+					_offset.Normalize();
+					var _distance = MMMaths.RandomVector3(PrefabDropMinDistance, PrefabDropMaxDistance);
+					_offset = Vector3.Scale(_offset, _distance);
+					_offset.y = Mathf.Abs(_offset.y);
+					_rewards[i].position = pos + _offset;
 				}
 			}
 		}
@@ -422,51 +422,51 @@ namespace MoreMountains.TopDownEngine
 			Singleton<UINotify>.Get().SendNotification(UIEvent.PlaySceneClearFx);
 			// The value is 8 per total level plus 1 to 9, since the int Range excludes its max. At
 			// total level 3 this gives 25 to 33.
-			int _count = 8 * TilemapManager.Instance.CurrentTotalLevel + UnityEngine.Random.Range(1, 10);
-			int[] _result = new int[4];
-			_result[3] = _count / GameConstants.Coin_Values[3];
-			_count -= GameConstants.Coin_Values[3] * _result[3];
-			_result[2] = _count / GameConstants.Coin_Values[2];
-			_count -= GameConstants.Coin_Values[2] * _result[2];
-			_result[1] = _count / GameConstants.Coin_Values[1];
-			_count -= GameConstants.Coin_Values[1] * _result[1];
-			_result[0] = _count / GameConstants.Coin_Values[0];
-			Vector3 _tempVector3;
-			Vector3 _tempVector31;
-			for (int i = 0; i < _result.Length; i++)
+			int _value = 8 * TilemapManager.Instance.CurrentTotalLevel + UnityEngine.Random.Range(1, 10);
+			int[] _coinCounts = new int[4];
+			_coinCounts[3] = _value / GameConstants.Coin_Values[3];
+			_value -= GameConstants.Coin_Values[3] * _coinCounts[3];
+			_coinCounts[2] = _value / GameConstants.Coin_Values[2];
+			_value -= GameConstants.Coin_Values[2] * _coinCounts[2];
+			_coinCounts[1] = _value / GameConstants.Coin_Values[1];
+			_value -= GameConstants.Coin_Values[1] * _coinCounts[1];
+			_coinCounts[0] = _value / GameConstants.Coin_Values[0];
+			Vector3 _offset;
+			Vector3 _distance;
+			for (int i = 0; i < _coinCounts.Length; i++)
 			{
-				for (int j = 0; j < _result[i]; j++)
+				for (int j = 0; j < _coinCounts[i]; j++)
 				{
-					var _tempGameObject = GamePool.Spawn(CoinPrefabs[i]);
-					_tempVector3 = UnityEngine.Random.insideUnitSphere;
-					_tempVector3.Normalize();
-					_tempVector31 = MMMaths.RandomVector3(PrefabDropMinDistance, PrefabDropMaxDistance);
-					_tempVector3 = Vector3.Scale(_tempVector3, _tempVector31);
-					_tempVector3.y = Mathf.Abs(_tempVector3.y);
+					var _coin = GamePool.Spawn(CoinPrefabs[i]);
+					_offset = UnityEngine.Random.insideUnitSphere;
+					_offset.Normalize();
+					_distance = MMMaths.RandomVector3(PrefabDropMinDistance, PrefabDropMaxDistance);
+					_offset = Vector3.Scale(_offset, _distance);
+					_offset.y = Mathf.Abs(_offset.y);
 					// Boss coins and the artifact drop 5 units below pos, while the boss ammo does
 					// not.
-					_tempGameObject.position = pos + _tempVector3 - Vector3.up * 5f;
+					_coin.position = pos + _offset - Vector3.up * 5f;
 				}
 			}
 
 			var _artifact = GamePool.Spawn(MoreMountains.Tools.ArtifactObserver.GetArtifactPrefab());
-			_tempVector3 = UnityEngine.Random.insideUnitSphere;
-			_tempVector3.Normalize();
-			_tempVector31 = MMMaths.RandomVector3(PrefabDropMinDistance, PrefabDropMaxDistance);
-			_tempVector3 = Vector3.Scale(_tempVector3, _tempVector31);
-			_tempVector3.y = Mathf.Abs(_tempVector3.y);
-			_artifact.position = pos + _tempVector3 - Vector3.up * 5f;
+			_offset = UnityEngine.Random.insideUnitSphere;
+			_offset.Normalize();
+			_distance = MMMaths.RandomVector3(PrefabDropMinDistance, PrefabDropMaxDistance);
+			_offset = Vector3.Scale(_offset, _distance);
+			_offset.y = Mathf.Abs(_offset.y);
+			_artifact.position = pos + _offset - Vector3.up * 5f;
 
 			// Spawn 5 ammo
 			for (int i = 0; i < 5; i++)
 			{
-				var _tempGameObject = GamePool.Spawn(AmmoPrefab[1]);
-				_tempVector3 = UnityEngine.Random.insideUnitSphere;
-				_tempVector3.Normalize();
-				_tempVector31 = MMMaths.RandomVector3(PrefabDropMinDistance, PrefabDropMaxDistance);
-				_tempVector3 = Vector3.Scale(_tempVector3, _tempVector31);
-				_tempVector3.y = Mathf.Abs(_tempVector3.y);
-				_tempGameObject.position = pos + _tempVector3;
+				var _ammo = GamePool.Spawn(AmmoPrefab[1]);
+				_offset = UnityEngine.Random.insideUnitSphere;
+				_offset.Normalize();
+				_distance = MMMaths.RandomVector3(PrefabDropMinDistance, PrefabDropMaxDistance);
+				_offset = Vector3.Scale(_offset, _distance);
+				_offset.y = Mathf.Abs(_offset.y);
+				_ammo.position = pos + _offset;
 			}
 		}
 		
