@@ -100,23 +100,23 @@ namespace MoreMountains.TopDownEngine
 
         public virtual void SpawnEnemyReward(Vector3 pos)
         {
-            int num = 150;
-            int[] ary = new int[4];
+            int value = 150;
+            int[] coinCounts = new int[4];
             // Splits 150 greedily from the highest coin value down. Any remainder not divisible by
             // Coin_Values[0] is dropped.
-            ary[3] = num / GameConstants.Coin_Values[3];
-            num -= GameConstants.Coin_Values[3] * ary[3];
-            ary[2] = num / GameConstants.Coin_Values[2];
-            num -= GameConstants.Coin_Values[2] * ary[2];
-            ary[1] = num / GameConstants.Coin_Values[1];
-            num -= GameConstants.Coin_Values[1] * ary[1];
-            ary[0] = num / GameConstants.Coin_Values[0];
+            coinCounts[3] = value / GameConstants.Coin_Values[3];
+            value -= GameConstants.Coin_Values[3] * coinCounts[3];
+            coinCounts[2] = value / GameConstants.Coin_Values[2];
+            value -= GameConstants.Coin_Values[2] * coinCounts[2];
+            coinCounts[1] = value / GameConstants.Coin_Values[1];
+            value -= GameConstants.Coin_Values[1] * coinCounts[1];
+            coinCounts[0] = value / GameConstants.Coin_Values[0];
 
-            // ary[i] indexes both Coin_Values and CoinPrefabs, so CoinPrefabs needs at least four
+            // coinCounts[i] indexes both Coin_Values and CoinPrefabs, so CoinPrefabs needs at least four
             // entries in the same order as the values.
-            for(int i = 0; i < ary.Length; i++)
+            for(int i = 0; i < coinCounts.Length; i++)
             {
-                for(int j = 0; j < ary[i]; j++)
+                for(int j = 0; j < coinCounts[i]; j++)
                 {
                     Transform trans = Instantiate(CoinPrefabs[i]);
                     Vector3 dir = Random.insideUnitSphere;
