@@ -109,7 +109,7 @@ namespace MoreMountains.TopDownEngine
 			if (PlayerPrefabs.Count() != 0)
 			{
 				// CharacterId 2 picks PlayerPrefabs[1].
-				Character instantiatedPlayer = Instantiate(PlayerPrefabs[GameManager.Instance.CharacterId -1], _initialSpawnPointPosition, Quaternion.identity) as Character;
+				Character instantiatedPlayer = Instantiate(PlayerPrefabs[GameManager.Instance.CharacterId -1], _initialSpawnPointPosition, Quaternion.identity);
 				instantiatedPlayer.name = PlayerPrefabs[GameManager.Instance.CharacterId -1].name;
 				Players.Add(instantiatedPlayer);
 				if (instantiatedPlayer.CharacterType != Character.CharacterTypes.Player)
@@ -140,7 +140,7 @@ namespace MoreMountains.TopDownEngine
 			Destroy(Players[0].gameObject);
 			Players.Clear();
 			
-			Character instantiatedPlayer = Instantiate(PlayerPrefabs[index -1], tr.position, tr.rotation) as Character;
+			Character instantiatedPlayer = Instantiate(PlayerPrefabs[index -1], tr.position, tr.rotation);
 			instantiatedPlayer.name = PlayerPrefabs[index -1].name;
 			Players.Add(instantiatedPlayer);
 			
