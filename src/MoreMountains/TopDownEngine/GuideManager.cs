@@ -82,7 +82,7 @@ namespace MoreMountains.TopDownEngine
         protected virtual void InstantiatePlayableCharacter()
         {
             // playable character
-            Player = Instantiate(PlayerPrefab, new Vector3(_initialSpawnPointPosition.x, _initialSpawnPointPosition.y, _initialSpawnPointPosition.z), Quaternion.identity);
+            Player = Instantiate(PlayerPrefab, _initialSpawnPointPosition, Quaternion.identity);
         }
 
         /// <summary>
