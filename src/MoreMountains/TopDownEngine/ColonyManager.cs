@@ -129,7 +129,6 @@ namespace MoreMountains.TopDownEngine
 				InitialSpawnPoint.SpawnPlayer(Players[0]);
 				return;
 			}
-			return;
 		}
 
 		public void ChangeCharacter(int index)
