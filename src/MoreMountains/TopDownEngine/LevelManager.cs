@@ -269,8 +269,8 @@ namespace MoreMountains.TopDownEngine
 		public virtual void SpawnCoinReward(int value, Vector3 pos)
 		{
 			// This splits the value greedily from the largest denomination (index 3) down to index
-			// 0, and any remainder below Coin_Values[0] is dropped. With denominations 1, 5, 10
-			// and 50, a value of 67 gives 1×50, 1×10, 1×5 and 2×1. CoinPrefabs[i] must match
+			// 0, and any remainder below Coin_Values[0] is dropped. With the coin values 1, 4, 9
+			// and 16, a value of 62 gives 3×16, 1×9, 1×4 and 1×1. CoinPrefabs[i] must match
 			// Coin_Values[i].
 			int[] _coinCounts = new int[4];
 			_coinCounts[3] = value / GameConstants.Coin_Values[3];
