@@ -51,7 +51,7 @@ namespace MoreMountains.TopDownEngine
 		public Transform[] PointsOfEntry;
 		public int FaderID;
         
-                 /// Gets the level's bounds
+        /// Gets the level's bounds
         public virtual Bounds LevelBounds
         {
             get { return _collider.bounds; }
