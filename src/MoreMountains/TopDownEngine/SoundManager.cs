@@ -1,4 +1,4 @@
-// The game's version of TopDownEngine's SoundManager: plays clips on pooled-free AudioSources, by clip or by Audio_Type_Enum, and switches music and sfx.
+// The game's version of TopDownEngine's SoundManager: plays each clip on a new AudioSource (not pooled), by clip or by Audio_Type_Enum, and switches music and sfx.
 using MoreMountains.Tools;
 using UnityEngine;
 
